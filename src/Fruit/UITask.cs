@@ -1,0 +1,104 @@
+using DG.Tweening;
+using Fruit.Common.Sound;
+using Fruit.Data;
+using FennoLix;
+using FennoLix.Event;
+using Singleton;
+using UnityEngine;
+using UnityEngine.UI;
+using Game.Fruits;
+using Game.Common;
+
+namespace Fruit
+{
+    public class UITask : MonoBehaviour
+    {
+        public UITaskItem[] UITaskItems;
+        private void Awake()
+        {
+            Peach.RegisterEvent("event_task_init", OnTaskInit);
+            Peach.RegisterEvent("event_task_update", OnTaskUpdate);
+        }
+
+        private void OnTaskInit(EventArguments args)
+        {
+            var taskList = TaskManager.Instance.TaskData.Tasks;
+
+
+            int index = 0;
+            for (int i = 0; i < taskList.Count; i++)
+            {
+                var task = taskList[i];
+                if (!task.IsRunning)
+                {
+                    continue;
+                }
+
+                var uiTaskItem = UITaskItems[i];
+
+                uiTaskItem.gameObject.SetActive(true);
+                uiTaskItem.Init(task);
+                index++;
+            }
+
+            for (int j = index; j < UITaskItems.Length; j++)
+            {
+                UITaskItems[j].gameObject.SetActive(false);
+            }
+        }
+
+        private void OnTaskUpdate(EventArguments args)
+        {
+            var taskManager = TaskManager.Instance;
+            var taskList = taskManager.TaskData.Tasks;
+            if (taskManager.TargetTaskId != -1)
+            {
+                var targetTaskItem = GetTaskItem(taskManager.TargetTaskId);
+                if (targetTaskItem == null)
+                {
+                    taskManager.TargetTaskId = -1;
+                    return;
+                }
+
+                var targetT = targetTaskItem.GetTaskElemntItem(taskManager.TargetElementId);
+                if (targetT == null)
+                {
+                    taskManager.TargetTaskId = -1;
+                    return;
+                }
+
+                taskManager.TargetElementPos = targetT.transform.position;
+            }
+
+            for (int i = 0; i < taskList.Count; i++)
+            {
+                var task = taskList[i];
+                if (!task.IsRunning)
+                {
+                    continue;
+                }
+
+                var uiTaskItem = GetTaskItem(task.TaskId);
+                if (uiTaskItem != null)
+                {
+                    uiTaskItem.Refresh(taskList[i]);
+                }
+            }
+        }
+
+        private UITaskItem GetTaskItem(int taskId)
+        {
+            for (int i = 0; i < UITaskItems.Length; i++)
+            {
+                var item = UITaskItems[i];
+                if (item.TaskId == taskId)
+                {
+                    return item;
+                }
+            }
+
+            Debug.LogWarning($"Failed to find task item {taskId}");
+            return null;
+        }
+    }
+}
