@@ -33,7 +33,7 @@ namespace Fruit
             EntryGo.SetActive(true);
             var lastDateTime = SignInData.LastClickPageTime.Value;
             var nowDateTime = ServerManager.ServerTime.Now;
-            var lastClickPage = ObtaBex.Utility.UnixTimeStampToDateTime(lastDateTime);
+            var lastClickPage = HWFramework.Utility.UnixTimeStampToDateTime(lastDateTime);
 
             var enable = (nowDateTime.Year != lastClickPage.Year ||
                           nowDateTime.Month != lastClickPage.Month ||

@@ -1,9 +1,7 @@
 using System;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UniRx.Async;
 using Fruit.Server;
 using ObreNo.AdsManager;
-using ObreNo.AdsManager.Src.Mgr;
 using FennoLix;
 using FennoLix.Page;
 using Singleton;

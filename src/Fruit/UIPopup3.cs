@@ -1,6 +1,6 @@
 using DG.Tweening;
 using Fruit.Data;
-using ObtaBex;
+using HWFramework;
 using FennoLix;
 using FennoLix.Page;
 using FennoLix.SdkBridge;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Fruit.Common.Sound;
 using Fruit.Data;
 using FennoLix;
 using FennoLix.Event;
@@ -7,7 +6,6 @@ using Singleton;
 using UnityEngine;
 using UnityEngine.UI;
 using Game.Fruits;
-using Game.Common;
 
 namespace Fruit
 {

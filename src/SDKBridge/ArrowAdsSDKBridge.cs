@@ -70,7 +70,7 @@ namespace SDKBridge
 
         void ReceiveAdsMessage(Arrow.AdMessage message)
         {
-            AdsStateMessage msg = new AdsStateMessage((BridgeAdType)message.type, (BridgeAdState)message.action, message.adPlacement, message.errorCode, message.errorMessage);
+            AdsStateMessage msg = new AdsStateMessage((BridgeAdType)message.type, (BridgeAdState)System.Enum.Parse(typeof(BridgeAdState), message.action.ToString(), true), message.adPlacement, message.errorCode, message.errorMessage);
             EnqueueAdState(msg);
         }
 

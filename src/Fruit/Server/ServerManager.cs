@@ -1,5 +1,4 @@
 using Arrow;
-using Arrow.Exceptions;
 using HWFramework;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -43,7 +42,7 @@ namespace Fruit.Server
             {
                 UIToastPopup.Show("连接服务器失败，请检查网络连接");
                 UnityEngine.Debug.Log(e);
-                result = new ServerResponse<ServerTimeResponse>();
+                result = new ServerResponse<ServerTimeResponse>() { data = new ServerTimeResponse() };
                 result.data.current_time = Utility.DateTimeToUnixTimeStamp(DateTime.Now);
                 isSyncServerTime = false;
             }
@@ -381,7 +380,7 @@ namespace Fruit.Server
         public static async UniTask<string> PostDataAsync(string api, object obj = null, bool withBlock = true)
         {
             const string domain = "https://api.game-backend.example/prod";
-            string url = domain + api;
+            string url = (Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? domain) + api;
 
             string objString = "{}";
             if (obj != null)

@@ -4,7 +4,6 @@ using Fruit.Data;
 using Fruit.Server;
 using Game.Cfg;
 using FennoLix;
-using FennoLix.Localization;
 using FennoLix.Page;
 using FennoLix.Timers;
 using Singleton;
