@@ -83,7 +83,7 @@ public static class Program
             foreach (var fruit in board.GetComponentsInChildren<FruitsItem>())
             {
                 var p = camera.WorldToScreenPoint(fruit.transform.position);
-                sb.AppendLine(FormattableString.Invariant($"fruit {fruit.mFruitType} {p.x:0} {p.y:0}"));
+                sb.AppendLine(FormattableString.Invariant($"fruit {DateMessage.GetFruitSpriteName((int)fruit.mFruitType)} {p.x:0} {p.y:0}"));
             }
         return sb.AppendLine("end of screen").ToString();
     }

@@ -63,6 +63,17 @@ namespace Game.Tests
             throw new TimeoutException("no screen from the player:\n" + _out);
         }
 
+        // Runs frames until the screen shows the text (within the game seconds given); returns that screen.
+        public string WaitFor(string text, float seconds = 5)
+        {
+            for (var t = 0f; t < seconds; t += 0.2f)
+            {
+                var screen = Run("wait 0.2");
+                if (screen.Contains(text)) return screen;
+            }
+            throw new Xunit.Sdk.XunitException("not shown: " + text);
+        }
+
         // The fruits of the last screen: kind and screen position.
         public static List<(string kind, float x, float y)> Fruits(string screen) =>
             screen.Split('\n').Where(l => l.StartsWith("fruit ")).Select(l => l.Trim().Split(' '))

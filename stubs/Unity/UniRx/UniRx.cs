@@ -1,4 +1,4 @@
-// Stands in for UniRx (reactive properties, subjects, game-time observables, operators, disposables, AddTo, destroy triggers).
+// Stands in for UniRx (ReactiveProperty, Subject, Subscribe, disposables, AddTo and the destroy trigger).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -146,7 +146,7 @@ namespace UniRx.Async
         public UniTask(Task<T> task) { this.task = task; result = default; }
 
         public bool IsCompleted => task == null || task.IsCompleted;
-        public T Result => task == null ? result : task.GetAwaiter().GetResult();
+        internal T Result => task == null ? result : task.GetAwaiter().GetResult();
         public Awaiter GetAwaiter() => new Awaiter(this);
 
         public readonly struct Awaiter : ICriticalNotifyCompletion

@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour (lifecycle, coroutines, Invoke).
+// Stands in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour (lifecycle state, coroutines).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +16,6 @@ namespace UnityEngine
         public bool CompareTag(string tag) => go.CompareTag(tag);
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public Component[] GetComponents(Type type) => go.GetComponents(type);
         public void GetComponents<T>(List<T> results) => go.GetComponents(results);
@@ -29,7 +28,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public T GetComponentInParent<T>(bool includeInactive) => go.GetComponentInParent<T>(includeInactive);
         public Component GetComponentInParent(Type t, bool includeInactive = false) => go.GetComponentInParent(t, includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -77,17 +75,6 @@ namespace UnityEngine
             foreach (var c in coroutines.ToArray()) if (c.root == routine) c.Stop();
         }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
-
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            var inv = new World.Invocation { target = this, method = methodName, due = Time.time + time, repeat = repeatRate };
-            World.invocations.Add(inv);
-        }
-        public void CancelInvoke() => World.invocations.RemoveAll(i => i.target == (object)this);
-        public void CancelInvoke(string methodName) => World.invocations.RemoveAll(i => i.target == (object)this && i.method == methodName);
-        public bool IsInvoking() => World.invocations.Exists(i => i.target == (object)this);
-        public bool IsInvoking(string methodName) => World.invocations.Exists(i => i.target == (object)this && i.method == methodName);
 
     }
 
@@ -183,21 +170,5 @@ namespace UnityEngine
         readonly Func<bool> predicate;
         public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => predicate();
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until < 0f) until = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < until) return true;
-                until = -1f;
-                return false;
-            }
-        }
     }
 }

@@ -23,7 +23,7 @@ namespace UnityEngine
         {
             foreach (var r in World.roots.ToArray()) World.MarkDestroyed(r);
             World.roots.Clear(); World.destroyQueue.Clear(); World.behaviours.Clear(); World.coroutines.Clear();
-            World.invocations.Clear(); World.tracked.Clear();
+            World.delays.Clear(); World.tracked.Clear();
             while (posted.TryDequeue(out _)) { }
             Time.ResetClock();
             Input.ResetState();
@@ -60,7 +60,7 @@ namespace UnityEngine
             var u = Updating;
             if (u != null) foreach (Action h in u.GetInvocationList()) World.Guard(h);
             World.RunCoroutines(false);
-            World.RunInvocations();
+            World.RunDelays();
             World.Message(m => m.LateUpdate);
             World.RunCoroutines(true);
             World.FlushDestroyQueue();
@@ -102,9 +102,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float timeSinceLevelLoad => time - levelLoadTime;
-        internal static float levelLoadTime;
-        public static float fixedDeltaTime { get => EngineLoop.FrameTime; set { } }
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
         public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
@@ -114,7 +111,7 @@ namespace UnityEngine
             unscaledDeltaTime = dt; deltaTime = dt * scale;
             time += deltaTime; unscaledTime += dt;
         }
-        internal static void ResetClock() { time = unscaledTime = deltaTime = unscaledDeltaTime = levelLoadTime = 0; frameCount = 0; scale = 1f; }
+        internal static void ResetClock() { time = unscaledTime = deltaTime = unscaledDeltaTime = 0; frameCount = 0; scale = 1f; }
     }
 
     // Bookkeeping of the one world: scene roots, lifecycle messages, coroutines, destroy queue.
@@ -124,11 +121,9 @@ namespace UnityEngine
         internal static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> invocations = new List<Invocation>();
+        internal static readonly List<(float due, Action action)> delays = new List<(float, Action)>();
         internal static readonly List<Component> tracked = new List<Component>(); // colliders, bodies, cameras
         internal static GameObject pendingOwner;
-
-        internal sealed class Invocation { public object target; public string method; public Action action; public float due, repeat; }
 
         internal sealed class Msgs
         {
@@ -225,7 +220,7 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> AllSceneObjects()
             => roots.ToArray().Where(r => r.inScene).SelectMany(r => r.Descendants(true));
 
-        internal static void Delay(float t, Action a) => invocations.Add(new Invocation { action = a, due = Time.time + t, repeat = -1 });
+        internal static void Delay(float t, Action a) => delays.Add((Time.time + t, a));
 
         internal static void DriveCanvases() { foreach (var c in tracked.OfType<Canvas>().ToArray()) if (c.go.inScene) c.Drive(); }
         internal static void StartPhase()
@@ -256,19 +251,10 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.done);
         }
-        internal static void RunInvocations()
+        internal static void RunDelays()
         {
-            foreach (var inv in invocations.ToArray())
-            {
-                if (Time.time < inv.due || !invocations.Contains(inv)) continue;
-                if (inv.repeat > 0) inv.due += inv.repeat; else invocations.Remove(inv);
-                if (inv.action != null) { Guard(inv.action); continue; }
-                var mb = (MonoBehaviour)inv.target;
-                if (mb.destroyed) { invocations.Remove(inv); continue; }
-                var m = FindMethod(mb.GetType(), inv.method, 0);
-                if (m == null) Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + inv.method + " couldn't be called.");
-                else Call(mb, m);
-            }
+            foreach (var d in delays.ToArray())
+                if (Time.time >= d.due) { delays.Remove(d); Guard(d.action); }
         }
 
         internal static void FlushDestroyQueue()
@@ -319,7 +305,7 @@ namespace UnityEngine
         static void Unmark(Component c)
         {
             c.destroyed = true;
-            if (c is MonoBehaviour mb) { foreach (var co in mb.coroutines.ToArray()) co.Stop(); invocations.RemoveAll(i => i.target == (object)mb); }
+            if (c is MonoBehaviour mb) foreach (var co in mb.coroutines.ToArray()) co.Stop();
             tracked.Remove(c);
         }
     }

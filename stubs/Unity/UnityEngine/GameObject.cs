@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -37,7 +36,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => activeSelfFlag;
         public bool activeInHierarchy => activeSelfFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public Scene scene => inScene ? SceneManager.GetActiveScene() : default;
         public bool CompareTag(string tag) => _tag == tag;
 
         public void SetActive(bool value)
@@ -75,7 +73,6 @@ namespace UnityEngine
             foreach (var c in components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public Component[] GetComponents(Type type) => components.Where(type.IsInstanceOfType).ToArray();
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(components.OfType<T>()); }
@@ -99,13 +96,6 @@ namespace UnityEngine
                     if (c != null) return c;
                 }
             return null;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy || !inScene) list.AddRange(t.gameObject.components.OfType<T>());
-            return list.ToArray();
         }
 
         internal IEnumerable<GameObject> Descendants(bool includeInactive)
@@ -136,9 +126,7 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-            => World.AllSceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+        public static GameObject FindGameObjectWithTag(string tag)
+            => World.AllSceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
     }
 }

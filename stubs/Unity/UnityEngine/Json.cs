@@ -33,7 +33,7 @@ namespace UnityEngine
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type)
         {
-            if (string.IsNullOrEmpty(json)) return null;
+            if (string.IsNullOrEmpty(json)) throw new ArgumentException("JSON parse error: The document is empty.");
             if (type.IsAbstract || typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             var obj = Activator.CreateInstance(type, true);
             Populate(json, obj);
@@ -41,7 +41,7 @@ namespace UnityEngine
         }
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
-            if (string.IsNullOrEmpty(json)) return;
+            if (string.IsNullOrEmpty(json)) throw new ArgumentException("JSON parse error: The document is empty.");
             if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
             Populate(json, objectToOverwrite);
         }

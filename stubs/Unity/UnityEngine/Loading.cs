@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed
         {
             add { if (isDone) value(this); else handlers += value; }
@@ -28,10 +27,6 @@ namespace UnityEngine
             h?.Invoke(this);
         }
     }
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
 
     public static class Resources
     {
@@ -39,13 +34,6 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type systemTypeInstance)
             => AssetStore.FindFile(path) == null ? null : AssetStore.Load(path, systemTypeInstance) as Object;
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest();
-            EngineLoop.Post(() => { r.asset = Load(path, type); r.Finish(); });
-            return r;
-        }
     }
 }
 
@@ -58,9 +46,7 @@ namespace UnityEngine.SceneManagement
         internal string key;
         public string name => key == null ? null : AssetStore.NameOf(key);
         public string path => key;
-        public bool isLoaded => handle != 0 && handle == SceneManager.current.handle;
         public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects() => isLoaded ? World.roots.Where(r => r.inScene).ToArray() : new GameObject[0];
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
@@ -72,12 +58,9 @@ namespace UnityEngine.SceneManagement
         static int nextHandle = 1;
         internal static Scene current = new Scene { handle = nextHandle++, key = "Init" };
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
         public static Scene GetActiveScene() => current;
         internal static void ResetScene() { current = new Scene { handle = nextHandle++, key = "Init" }; }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Load(sceneName, mode);
         // The scene is built at the start of the next frame, as Unity loads asynchronously.
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
@@ -91,19 +74,15 @@ namespace UnityEngine.SceneManagement
             var file = AssetStore.FindFile(key);
             if (file == null) { Debug.LogError("Scene '" + key + "' couldn't be loaded because it is not in the assets."); return; }
             var node = JObject.Parse(System.IO.File.ReadAllText(file));
-            var old = current;
             if (mode == LoadSceneMode.Single)
             {
                 foreach (var r in World.roots.ToArray()) if (r.inScene && !r.dontDestroy) World.DestroyNow(r);
                 current = new Scene { handle = nextHandle++, key = key };
-                Time.levelLoadTime = Time.time;
-                sceneUnloaded?.Invoke(old);
             }
             var root = Layout.Build(node, "Game");
             World.JoinScene(root);
             World.roots.Add(root);
             World.Activate(root);
-            if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(old, current);
             sceneLoaded?.Invoke(new Scene { handle = current.handle, key = key }, mode);
         }
     }
@@ -140,17 +119,15 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public object Result => op?.result;
         public AsyncOperationStatus Status => op?.status ?? AsyncOperationStatus.None;
         public bool IsDone => op != null && op.done;
-        public float PercentComplete => IsDone ? 1f : 0f;
         public Exception OperationException => op?.error;
         public bool IsValid() => op != null;
         public Task<object> Task => op.tcs.Task;
+        public AsyncOperationHandle<T> Convert<T>() => new AsyncOperationHandle<T>(op);
         public event Action<AsyncOperationHandle> Completed
         {
             add { if (op.done) value(this); else op.completed += value; }
             remove { op.completed -= value; }
         }
-        public object WaitForCompletion() { while (!IsDone) EngineLoop.Step(); return Result; }
-        public AsyncOperationHandle<T> Convert<T>() => new AsyncOperationHandle<T>(op);
         object IEnumerator.Current => null;
         bool IEnumerator.MoveNext() => !IsDone;
         void IEnumerator.Reset() { }
@@ -163,7 +140,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public TObject Result => op?.result is TObject t ? t : default;
         public AsyncOperationStatus Status => op?.status ?? AsyncOperationStatus.None;
         public bool IsDone => op != null && op.done;
-        public float PercentComplete => IsDone ? 1f : 0f;
         public Exception OperationException => op?.error;
         public bool IsValid() => op != null;
         public Task<TObject> Task
@@ -175,7 +151,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             add { var v = value; if (op.done) v(this); else op.completed += h => v(new AsyncOperationHandle<TObject>(h.op)); }
             remove { }
         }
-        public TObject WaitForCompletion() { while (!IsDone) EngineLoop.Step(); return Result; }
         public static implicit operator AsyncOperationHandle(AsyncOperationHandle<TObject> h) => new AsyncOperationHandle(h.op);
         object IEnumerator.Current => null;
         bool IEnumerator.MoveNext() => !IsDone;
@@ -196,12 +171,8 @@ namespace UnityEngine.AddressableAssets
         }
         public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(object key)
             => Later<TObject>(() => AssetStore.Load(key?.ToString(), typeof(TObject)));
-        public static AsyncOperationHandle<GameObject> InstantiateAsync(object key, Transform parent = null, bool instantiateInWorldSpace = false, bool trackHandle = true)
-            => Later<GameObject>(() => AssetStore.Load(key?.ToString(), typeof(GameObject)) is GameObject p ? Object.Instantiate(p, parent, instantiateInWorldSpace) : null);
         public static void Release<TObject>(TObject obj) { }
         public static void Release(AsyncOperationHandle handle) { }
         public static void Release<TObject>(AsyncOperationHandle<TObject> handle) { }
-        public static bool ReleaseInstance(GameObject instance) { if (instance == null) return false; Object.Destroy(instance); return true; }
-        public static bool ReleaseInstance(AsyncOperationHandle handle) => ReleaseInstance(handle.Result as GameObject);
     }
 }

@@ -1,7 +1,5 @@
 // Stands in for Unity's UnityEngine.Object (identity, Instantiate, Destroy, DontDestroyOnLoad, Find*).
 using System;
-using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,8 +10,6 @@ namespace UnityEngine
         internal bool destroyed;
         string _name = "";
         public virtual string name { get => _name; set => _name = value ?? ""; }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override int GetHashCode() => id;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !this;
@@ -52,8 +48,6 @@ namespace UnityEngine
             if (t <= 0f) World.destroyQueue.Add(obj);
             else World.Delay(t, () => { if (obj) World.destroyQueue.Add(obj); });
         }
-        public static void DestroyImmediate(Object obj) => World.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => World.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -64,21 +58,17 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type)
+        // An active object of the type in the scene (enabled, for behaviours).
+        public static Object FindObjectOfType(Type type)
         {
-            var list = new List<Object>();
             foreach (var go in World.AllSceneObjects())
             {
                 if (!go.activeInHierarchy) continue;
-                if (type.IsAssignableFrom(typeof(GameObject))) list.Add(go);
+                if (type.IsAssignableFrom(typeof(GameObject))) return go;
                 foreach (var c in go.components)
-                    if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) list.Add(c);
+                    if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) return c;
             }
-            return list.ToArray();
+            return null;
         }
     }
-
-    [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

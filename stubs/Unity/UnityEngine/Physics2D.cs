@@ -5,26 +5,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public enum ForceMode2D { Force, Impulse }
 
     public sealed class Rigidbody2D : Component
     {
-        public RigidbodyType2D bodyType { get; set; }
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public bool simulated { get; set; } = true;
-        public float gravityScale { get; set; } = 1f;
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
         public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
-        public bool freezeRotation { get; set; }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0, 0, value); }
-        public void MovePosition(Vector2 p) => position = p;
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-            => velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.deltaTime;
-        internal bool Moves => bodyType == RigidbodyType2D.Dynamic && simulated && gameObject.activeInHierarchy && gameObject.inScene;
+        internal bool Moves => gameObject.activeInHierarchy && gameObject.inScene;
     }
 
     public abstract class Collider2D : Behaviour
@@ -40,7 +25,6 @@ namespace UnityEngine
         internal abstract bool Contains(Vector2 p);
         internal abstract bool Push(ref Vector2 c, float r, Vector2 from); // moves a circle at c (coming from `from`) out of this shape
         internal abstract float Ray(Vector2 o, Vector2 d, out Vector2 normal); // distance along unit d, or -1
-        public bool OverlapPoint(Vector2 point) => Contains(point);
     }
 
     public sealed class CircleCollider2D : Collider2D
@@ -122,8 +106,6 @@ namespace UnityEngine
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
         public float fraction { get; internal set; }
-        public Vector2 centroid => point;
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
         public Transform transform => collider != null ? collider.transform : null;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -157,7 +139,6 @@ namespace UnityEngine
             }
             return best;
         }
-        public static Collider2D OverlapPoint(Vector2 point) => Colliders(queriesHitTriggers).FirstOrDefault(c => c.Contains(point));
 
         // Position-based step: gravity, then circles pushed apart and out of static shapes. A body moves at most
         // MaxStep per frame, so overlapping spawns separate over a few frames and nothing passes through a wall.
@@ -173,15 +154,13 @@ namespace UnityEngine
                 if (rb != null && rb.Moves) { if (!bodies.Any(x => x.b == rb)) bodies.Add((rb, c, c.Center, c.Radius)); }
                 else statics.Add(c);
             }
-            foreach (var rb in World.tracked.OfType<Rigidbody2D>())
-                if (rb.Moves && !bodies.Any(x => x.b == rb)) { rb.velocity += gravity * rb.gravityScale * dt; rb.position += rb.velocity * dt; }
             int n = bodies.Count;
             if (n == 0) return;
             var p = new Vector2[n];
             for (int i = 0; i < n; i++)
             {
                 var b = bodies[i].b;
-                var v = (b.velocity + gravity * b.gravityScale * dt) / (1f + b.drag * dt);
+                var v = b.velocity + gravity * dt;
                 p[i] = bodies[i].p0 + Vector2.ClampMagnitude(v * dt, MaxStep);
             }
             for (int it = 0; it < velocityIterations; it++)
@@ -193,8 +172,7 @@ namespace UnityEngine
                         if (m2 >= min * min) continue;
                         float m = Mathf.Sqrt(m2);
                         var dir = m < 1e-6f ? Vector2.right : d / m;
-                        float wi = 1f / bodies[i].b.mass, wj = 1f / bodies[j].b.mass, k = (min - m) / (wi + wj);
-                        p[i] -= dir * k * wi; p[j] += dir * k * wj;
+                        p[i] -= dir * (min - m) / 2; p[j] += dir * (min - m) / 2;
                     }
                     foreach (var s in statics) s.Push(ref p[i], bodies[i].r, bodies[i].p0);
                 }

@@ -9,8 +9,7 @@ using Newtonsoft.Json.Linq;
 namespace UnityEngine
 {
     public enum LogType { Error, Assert, Warning, Log, Exception }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxEditor = 16 }
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish,
@@ -23,16 +22,12 @@ namespace UnityEngine
     public static class Debug
     {
         [ThreadStatic] static int depth;
-        public static bool isDebugBuild => true;
         public static void Log(object message) => Write(LogType.Log, Str(message), null);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, Str(message), null);
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, Str(message), null);
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception);
         public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
@@ -55,18 +50,10 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
         public static bool isPlaying => true;
         public static string version => "1.0.0";
         public static string identifier => "com.example.fruitgame";
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage => SystemLanguage.ChineseSimplified;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string persistentDataPath
         {
             get
@@ -78,17 +65,9 @@ namespace UnityEngine
                 return dir;
             }
         }
-        public static string streamingAssetsPath => AssetStore.Root;
         public static void OpenURL(string url) => DeviceLog.Write("OpenURL " + url);
-        public static void Quit() { Quit(0); }
-        public static void Quit(int exitCode)
-        {
-            DeviceLog.Write("Quit");
-            quitting?.Invoke();
-        }
         internal static void RaiseLog(string text, string stack, LogType type)
         {
-            logMessageReceivedThreaded?.Invoke(text, stack, type);
             var h = logMessageReceived;
             if (h == null) return;
             if (EngineLoop.loopThread == null || Thread.CurrentThread == EngineLoop.loopThread) h(text, stack, type);
@@ -125,7 +104,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Data[key] is JValue v && v.Type == JTokenType.String ? (string)v : defaultValue;
         public static bool HasKey(string key) => Data.ContainsKey(key);
         public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
-        public static void DeleteAll() { Data.RemoveAll(); Save(); }
         public static void Save() => File.WriteAllText(FilePath, Data.ToString(Formatting.Indented));
     }
 
@@ -157,12 +135,10 @@ namespace UnityEngine
         static readonly Queue<Ev> events = new Queue<Ev>();
         static bool pressed, down, up;
         public static Vector3 mousePosition { get; private set; }
-        public static int touchCount => 0;
         public static void SetMouse(Vector3 screenPos, bool pressed) { lock (events) events.Enqueue(new Ev { pos = screenPos, pressed = pressed }); }
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButton(int button) => button == 0 && pressed;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetKeyDown(KeyCode key) => false;
         internal static void NextFrame()
         {
             down = up = false;
@@ -180,5 +156,4 @@ namespace UnityEngine
         }
         internal static void ResetState() { lock (events) events.Clear(); pressed = down = up = false; mousePosition = Vector3.zero; }
     }
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324 }
 }

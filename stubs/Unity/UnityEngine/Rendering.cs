@@ -1,4 +1,4 @@
-// Stands in for Unity's Camera, renderers, Material, Sprite, SpriteAtlas, Animation, audio, Canvas, TextAsset, ScriptableObject, RectTransformUtility (nothing is drawn).
+// Stands in for Unity's Camera, renderers, Material, Sprite, SpriteAtlas, Animation, audio, Canvas, ScriptableObject, RectTransformUtility (nothing is drawn).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,13 +15,10 @@ namespace UnityEngine
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
         public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         static IEnumerable<Camera> Live => World.tracked.OfType<Camera>().Where(c => c.isActiveAndEnabled && c.go.inScene);
         // The first enabled camera tagged MainCamera, else the first camera.
         public static Camera main => Live.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Live.FirstOrDefault();
-        public static Camera[] allCameras => Live.ToArray();
 
         float HalfHeight(float dist) => orthographic ? orthographicSize : dist * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -39,27 +36,18 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
-
     public class Material : Object
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public Shader shader { get; set; }
-        public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
         public Material(Material source)
         {
-            name = source.name; shader = source.shader; renderQueue = source.renderQueue;
+            name = source.name;
             foreach (var kv in source.floats) floats[kv.Key] = kv.Value;
             foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
         }
         internal Material(string name) { this.name = name; }
-        public int renderQueue { get; set; } = -1;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public bool HasProperty(string n) => floats.ContainsKey(n) || colors.ContainsKey(n);
         public void SetFloat(string n, float v) => floats[n] = v;
         public float GetFloat(string n) => floats.TryGetValue(n, out var v) ? v : 0f;
         public void SetInt(string n, int v) => floats[n] = v;
@@ -71,7 +59,6 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Rect rect { get; internal set; } = new Rect(0, 0, 100, 100);
-        public Vector2 pivot { get; internal set; } = new Vector2(50, 50);
         public float pixelsPerUnit { get; internal set; } = 100f;
     }
 
@@ -100,8 +87,6 @@ namespace UnityEngine
         [SerializeField] Color m_Color = Color.white;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public sealed class LineRenderer : Renderer
@@ -112,13 +97,8 @@ namespace UnityEngine
             get => m_Positions.Count;
             set { while (m_Positions.Count < value) m_Positions.Add(Vector3.zero); if (value >= 0 && value < m_Positions.Count) m_Positions.RemoveRange(value, m_Positions.Count - value); }
         }
-        public void SetPosition(int index, Vector3 p) => m_Positions[index] = p;
         public Vector3 GetPosition(int index) => m_Positions[index];
         public void SetPositions(Vector3[] positions) { for (int i = 0; i < Math.Min(positions.Length, m_Positions.Count); i++) m_Positions[i] = positions[i]; }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
     }
 
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
@@ -158,7 +138,6 @@ namespace UnityEngine
             }
         }
         public bool isPlaying => states.Values.Any(s => s.Playing);
-        public bool IsPlaying(string name) => states.TryGetValue(name, out var s) && s.Playing;
         public bool Play() => clip != null ? Play(clip.name) : states.Count > 0 && Play(states.Keys.First());
         public bool Play(string name)
         {
@@ -169,7 +148,6 @@ namespace UnityEngine
             return true;
         }
         public void Stop() { foreach (var s in states.Values) s.enabled = false; }
-        public void Stop(string name) { if (states.TryGetValue(name, out var s)) s.enabled = false; }
         public void Sample() { }
     }
 
@@ -185,14 +163,12 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public bool isPlaying => started >= 0 && clip != null && (loop || Time.time < started + clip.length);
         bool Audible => isActiveAndEnabled && !mute && volume > 0f;
         public void Play() { if (clip == null || !isActiveAndEnabled) return; started = Time.time; if (Audible) DeviceLog.Write("sound " + clip.name); }
         public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1f);
         public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null && Audible && volumeScale > 0f) DeviceLog.Write("sound " + c.name); }
         public void Stop() => started = -1f;
-        public void Pause() => started = -1f;
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
@@ -221,12 +197,10 @@ namespace UnityEngine
             rt.localScale = new Vector3(s / ps.x, s / ps.y, s / ps.z);
         }
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
         public float planeDistance { get; set; } = 100f;
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
-        public Canvas rootCanvas { get { Canvas r = this; for (var t = transform.parent; t != null; t = t.parent) if (t.GetComponent<Canvas>() is Canvas c) r = c; return r; } }
     }
     public sealed class CanvasGroup : Behaviour
     {
@@ -235,28 +209,9 @@ namespace UnityEngine
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
-    public sealed class CanvasRenderer : Component
-    {
-        float a = 1f;
-        public bool cull { get; set; }
-        public void SetAlpha(float alpha) => a = alpha;
-        public float GetAlpha() => a;
-        public void SetColor(Color c) => a = c.a;
-    }
-
-    public class TextAsset : Object
-    {
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { this.text = text; }
-        public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
-        public override string ToString() => text;
-    }
-
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(string className) => CreateInstance(Layout.ResolveType(className));
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -273,23 +228,11 @@ namespace UnityEngine
     {
         static Vector3 ToWorld(RectTransform rect, Vector2 sp, Camera cam)
             => cam == null ? new Vector3(sp.x, sp.y, rect.position.z) : cam.ScreenToWorldPoint(new Vector3(sp.x, sp.y, rect.position.z - cam.transform.position.z));
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            worldPoint = ToWorld(rect, screenPoint, cam);
-            return true;
-        }
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
             localPoint = rect.InverseTransformPoint(ToWorld(rect, screenPoint, cam));
             return true;
         }
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var lp);
-            return rect.rect.Contains(lp);
-        }
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
     }
 }
 
@@ -300,13 +243,6 @@ namespace UnityEngine.U2D
         readonly List<string> names;
         public SpriteAtlas() { names = new List<string>(); }
         internal SpriteAtlas(string name, IEnumerable<string> sprites) { this.name = name; names = sprites?.ToList() ?? new List<string>(); }
-        public int spriteCount => names.Count;
         public Sprite GetSprite(string name) => names.Contains(name) ? new Sprite { name = name } : null;
-        public int GetSprites(Sprite[] sprites)
-        {
-            int n = Math.Min(sprites.Length, names.Count);
-            for (int i = 0; i < n; i++) sprites[i] = new Sprite { name = names[i] };
-            return n;
-        }
     }
 }
