@@ -103,9 +103,9 @@ namespace FennoLix
             return Interval(interval, interval, action);
         }
 
-        // First call after `delay`, then every `interval`; repeatCount -1 repeats without end, else the
-        // callback runs for repeatCount + 1 intervals.
-        public static TimerInfo Interval(float delay, float interval, Action<int> action, int repeatCount = -1, string name = null)
+        // Every `interval`, the first call after `delay` (GameMessage's hint hand moves once per its 0.5 s tween);
+        // repeatCount -1 repeats without end, else the callback runs for repeatCount + 1 intervals.
+        public static TimerInfo Interval(float interval, float delay, Action<int> action, int repeatCount = -1, string name = null)
         {
             return TimerManager.Instance.Add(new TimerInfo
             {

@@ -19,7 +19,7 @@ namespace Fruit
             if (lastDay != day)
             {
                 lastDay = day;
-                _freeRedPacket = 2;
+                FreeRedPacket.Value = 2;
                 Save();
             }
         }

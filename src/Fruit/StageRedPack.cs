@@ -92,7 +92,7 @@ namespace Fruit
             for (int i = 0; i < _itemList.Count; i++)
             {
 
-                _itemList[i].UpdateItem(_redPacket.items[i + 17]);
+                _itemList[i].UpdateItem(_redPacket.items[i]);
             }
         }
 

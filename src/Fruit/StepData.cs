@@ -35,11 +35,11 @@ namespace Fruit
             {
                 if (lastDay == -1)
                 {
-                    freeTime = 1;
+                    FreeTime.Value = 1;
                 }
                 else
                 {
-                    freeTime = 2;
+                    FreeTime.Value = 2;
                 }
                 lastDay = day;
                 Save();

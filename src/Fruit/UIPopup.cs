@@ -63,8 +63,8 @@ namespace Fruit
 
         protected override void OnPageClose()
         {
-            PopupManager.Instance.DeletePopup();
             ObreNo.AdsManager.AdsManager.Instance.RemoveAD();
+            PopupManager.Instance.DeletePopup();
         }
 
         private void OnEnable()

@@ -11,6 +11,7 @@ namespace GameServer
         {
             int port = int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out int p) ? p : 8360;
             using var server = Server.Start(port, Environment.GetEnvironmentVariable("GAME_SERVER_STATE"));
+            server.ClockShift = int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_CLOCK_SHIFT"), out int shift) ? shift : 0;
             Console.WriteLine("game server listening on " + server.Url);
             var done = new ManualResetEventSlim();
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };

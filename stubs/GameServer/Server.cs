@@ -30,6 +30,7 @@ namespace GameServer
         public State State { get; }
         public BaseConfig Config { get; } = new BaseConfig();
         public int RvDailyLimit = 50;
+        public int ClockShift; // seconds this server's clock runs ahead of the machine's (tests move time on)
         public List<string> Log { get; } = new List<string>(); // one line per request, as printed
 
         Server(int port, string statePath)
@@ -151,11 +152,11 @@ namespace GameServer
 
         (int, string, object) Run(string path, JObject p, User u)
         {
-            string today = DateTime.Now.ToString("yyyy-MM-dd");
+            string today = DateTime.Now.AddSeconds(ClockShift).ToString("yyyy-MM-dd");
             switch (path)
             {
                 case "/api/current_time":
-                    return Ok(new { current_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+                    return Ok(new { current_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockShift });
 
                 case "/api/user/login":
                 {

@@ -35,13 +35,13 @@ namespace GameServer
     {
         public int guide_show_duration = 3;
         public int initial_step_count = 30;
-        public int draw_step_count = 10;
+        public int draw_step_count = 20;         // as the supply popup says (领取20步)
         public int recover_duration = 60;
         public int start_recover_step_count = 30;
         public float bomb_appear_rate = 0.2f;
         public int auto_eliminate_open_level = 3;
         public int auto_eliminate_duration = 60;
-        public int rv_reward_bomb_count = 3;
+        public int rv_reward_bomb_count = 5;     // as the bomb popup says (领取5个炸弹)
         public int close_button_show_duration = 2;
         public int free_level_count = 3;
         public int free_level_red_packet_progress = 10;

@@ -41,6 +41,7 @@ public static class Program
                 EngineLoop.Step();
                 break;
             case "screen": Console.Write(Screen()); break;
+            case "active": Console.WriteLine($"active {arg}: {(Find(arg)?.activeInHierarchy == true ? "yes" : "no")}"); break;
             default: Console.WriteLine("unknown command: " + line); break;
         }
         return false;
@@ -51,7 +52,7 @@ public static class Program
     // Pointer down, up and click on an active object, as a touch on a button does.
     static void Click(string path)
     {
-        var go = GameObject.Find(path);
+        var go = Find(path);
         if (go == null || !go.activeInHierarchy)
         {
             Console.WriteLine("click: no active object " + path);
@@ -64,7 +65,22 @@ public static class Program
         EngineLoop.Step();
     }
 
-    // The active pages with their texts, buttons and images, then the fruits on the board.
+    // GameObject.Find, plus path segments "Name#N": the Nth (from 1) child of that name.
+    static GameObject Find(string path)
+    {
+        if (!path.Contains('#')) return GameObject.Find(path);
+        var parts = path.Split('/');
+        var t = GameObject.Find(parts[0])?.transform;
+        foreach (var part in parts.Skip(1))
+        {
+            var name = part.Split('#');
+            int n = name.Length > 1 ? int.Parse(name[1]) : 1;
+            t = t?.Cast<Transform>().Where(c => c.name == name[0]).Skip(n - 1).FirstOrDefault();
+        }
+        return t?.gameObject;
+    }
+
+    // The active pages with their texts, buttons and images, then the fruits on the board and the hint hand.
     public static string Screen()
     {
         var sb = new StringBuilder();
@@ -85,6 +101,12 @@ public static class Program
                 var p = camera.WorldToScreenPoint(fruit.transform.position);
                 sb.AppendLine(FormattableString.Invariant($"fruit {DateMessage.GetFruitSpriteName((int)fruit.mFruitType)} {p.x:0} {p.y:0}"));
             }
+        var hint = GameObject.Find("Game/TipText");
+        if (hint != null && hint.activeInHierarchy && camera != null)
+        {
+            var p = camera.WorldToScreenPoint(hint.transform.position);
+            sb.AppendLine(FormattableString.Invariant($"hint {p.x:0} {p.y:0}"));
+        }
         return sb.AppendLine("end of screen").ToString();
     }
 

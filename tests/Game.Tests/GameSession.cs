@@ -63,6 +63,9 @@ namespace Game.Tests
             throw new TimeoutException("no screen from the player:\n" + _out);
         }
 
+        // Everything the player printed so far.
+        public string Output { get { lock (_out) return _out.ToString(); } }
+
         // Runs frames until the screen shows the text (within the game seconds given); returns that screen.
         public string WaitFor(string text, float seconds = 5)
         {

@@ -52,8 +52,8 @@ namespace Fruit.Data
             if (lastDay != day)
             {
                 lastDay = day;
-                _wheelTicketCount = 10;
-                _freeCount = 3;
+                WheelTicketCount.Value = 10;
+                FreeCount.Value = 3;
                 Save();
             }
         }

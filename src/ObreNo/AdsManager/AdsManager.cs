@@ -26,6 +26,7 @@ namespace ObreNo.AdsManager
         bool _rvRewarded, _rvFinished;
         string _nativePlacement;
         bool _nativeLoading;
+        int _nativeFrame;
 
         // Joins the bridge and preloads its ads.
         public AdsManager()
@@ -121,7 +122,8 @@ namespace ObreNo.AdsManager
             var bridge = Bridge;
             if (bridge == null) return;
             bridge.RemoveBannerAd(BannerPlacement);
-            if (includeNative && _nativePlacement != null)
+            // A native asked for in this frame is a page's that opened inside the caller's click: kept.
+            if (includeNative && _nativePlacement != null && _nativeFrame != Time.frameCount)
             {
                 bridge.RemoveNativeAd(_nativePlacement);
                 _nativePlacement = null;
@@ -135,6 +137,7 @@ namespace ObreNo.AdsManager
             var bridge = Bridge;
             if (bridge == null) return;
             _nativePlacement = placement;
+            _nativeFrame = Time.frameCount;
             _nativeLoading = !bridge.IsNativeAdReady(placement);
             if (_nativeLoading)
             {
