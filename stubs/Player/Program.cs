@@ -15,6 +15,7 @@ public static class Program
     {
         Console.OutputEncoding = Encoding.UTF8;
         EngineLoop.Reset();
+        if (int.TryParse(Environment.GetEnvironmentVariable("GAME_RANDOM_SEED"), out var seed)) UnityEngine.Random.InitState(seed);
         new GameObject("GameManager").AddComponent<Fruit.Server.GameManager>();
         EngineLoop.Step();
         string line;

@@ -16,6 +16,7 @@ namespace Device
         static Java()
         {
             Register("com.unity3d.player.UnityPlayer", typeof(UnityPlayer));
+            Register("android.provider.Settings$Secure", typeof(SettingsSecure));
             Register("com.arrow.helper.channel.UnityChannelHelper", typeof(UnityChannelHelper));
             Register("com.mars.sdk.AdsBridge", typeof(AdsBridge));
             Register("com.mars.sdk.MarsBridge", typeof(MarsBridge));
