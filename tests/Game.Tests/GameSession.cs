@@ -32,6 +32,7 @@ namespace Game.Tests
             };
             info.Environment["GAME_DATA_DIR"] = DataDir;
             info.Environment["GAME_SERVER_URL"] = Server?.Url ?? "http://127.0.0.1:9";
+            info.Environment["GAME_RANDOM_SEED"] = "1"; // the same board each run
             foreach (var (k, v) in env) info.Environment[k] = v;
             _player = Process.Start(info);
             _player.OutputDataReceived += (_, e) => { lock (_out) _out.AppendLine(e.Data); };

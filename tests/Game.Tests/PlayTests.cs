@@ -128,7 +128,7 @@ namespace Game.Tests
         [Fact]
         public void IdleShowsTheHintHandOverAGroupOfTheFirstOpenTasksKindUntilTheNextTouch()
         {
-            using var game = new GameSession(env: ("GAME_RANDOM_SEED", "1")); // a board with a group of that kind
+            using var game = new GameSession();
             var kind = Tasks(Open(game))[0].kind;
             // a press held over one idle tick (1 s) starts the idle count anew; the hand comes after 10 ticks
             Assert.DoesNotContain("\nhint ", game.Run("down 360 1100", "wait 1.1", "up", "wait 8"));
