@@ -124,11 +124,10 @@ namespace Fruit
             // 刷新页面
             UpdatePage();
 
-            // 增加红包图/进度
+            // 红包进度（由红包popup增加）
             var signInConfig = FennoLix.Peach.GetCfg<SignIn>();
             var signInEntry = signInConfig.GetEntryByIndex(data.already_sign_in_day - 1);
             var value = signInEntry.Reward;
-            playerDataManager.AddRedPacketProgress(RedPacketSourceType.SignIn, value);
 
             // 打开红包popup
             var redpacketType = new RedpacketType()

@@ -15,7 +15,8 @@ namespace Game.Tests
     public class SignInWheelTests
     {
         const string Login = "click UIRoot/Canvas_Popup/UIPrivacyPopup/ui/agreeButton", SignIn = "UIRoot/Canvas_Popup/UISignIn/ui/",
-            Tip = "active UIRoot/Canvas_Default/UIMain/left/BtnSevenDayAward/InfoTipGo", Wheel = "UIRoot/Canvas_Popup/UIWheel/ui/";
+            Tip = "active UIRoot/Canvas_Default/UIMain/left/BtnSevenDayAward/InfoTipGo", Wheel = "UIRoot/Canvas_Popup/UIWheel/ui/",
+            Take = "click UIRoot/Canvas_Popup/UIPopup3/ui/buttonClose", SignInProgress = "{\"add_progress\":0.01,\"source\":5}";
 
         static string State(string screen, int day) => Regex.Match(screen, $"Day{day}/TxtState: (\\S+)").Groups[1].Value;
 
@@ -39,8 +40,9 @@ namespace Game.Tests
                 Assert.Equal(("已获取", "未获取"), (State(screen, 1), State(screen, 2)));
                 Assert.Contains("button UISignIn/ui/BtnSignIn (off)", screen);
                 Assert.Contains("UIPopup3/ui/rewardText: +1.00%", screen);
-                Assert.Contains("TxtRedOacketProgress: 1%", screen);
                 Assert.Contains("InfoTipGo: no", screen);
+                Assert.Contains("TxtRedOacketProgress: 1%", game.Run(Take, "wait 2"));
+                Assert.Single(server.Log, l => l.Contains(SignInProgress));
             }
             server.ClockShift = 86400;
             using (var next = new GameSession(server, dir))
@@ -48,6 +50,8 @@ namespace Game.Tests
                 Assert.Contains("InfoTipGo: yes", next.Run("wait 2", LoginTests.Start, "wait 6", Tip));
                 var screen = next.Run("click UIRoot/Canvas_Default/UIMain/left/BtnSevenDayAward", "wait 1");
                 Assert.Equal(("已获取", "获取进度"), (State(screen, 1), State(screen, 2)));
+                Assert.Contains("TxtRedOacketProgress: 2%", next.Run("click " + SignIn + "BtnSignIn", "wait 1", Take, "wait 2"));
+                Assert.Equal(2, server.Log.Count(l => l.Contains(SignInProgress)));
             }
         }
 
