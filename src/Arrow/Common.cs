@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Arrow
@@ -69,7 +70,7 @@ namespace Arrow
                 try
                 {
                     JSONObject jsonObject = CreateEmptyMethod(CommonCallMethodNames.SyncServerTime);
-                    jsonObject.AddField(METHOD_PARAMS + 0, time.ToString());
+                    jsonObject.AddField(METHOD_PARAMS + 0, time.ToString(CultureInfo.InvariantCulture));
                     arrowSDK.CallAndroid(ArrowSDK.ModuleName.MODULE_TOOL, jsonObject);
                 }
                 catch (Exception e)

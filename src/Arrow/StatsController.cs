@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -92,12 +93,12 @@ namespace Arrow
          */
         public void LogEvent(string eventName, double value)
         {
-            LogEvent(eventName, value.ToString());
+            LogEvent(eventName, value.ToString(CultureInfo.InvariantCulture));
         }
 
         public void logEvent(string eventName, float value)
         {
-            LogEvent(eventName, value.ToString());
+            LogEvent(eventName, value.ToString(CultureInfo.InvariantCulture));
         }
 
         public void LogEvent(string eventName, string data = "")

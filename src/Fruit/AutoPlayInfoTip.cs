@@ -1,5 +1,6 @@
 using Fruit.Data;
 using FennoLix;
+using FennoLix.Timers;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,13 +16,19 @@ namespace Fruit
         public Button BtnEntry;
 
         private bool _isUnlock;
+        private TimerInfo _timer;
 
         void Awake()
         {
             BtnEntry.onClick.AddListener(OnClickEntry);
             OnLevelChanged(true);
-            Peach.RegisterEvent("event_level_changed", x => OnLevelChanged());
-            Peach.Interval(0.1f, OnUpdate);
+            Peach.RegisterEvent("event_level_changed", x => OnLevelChanged(), this);
+            _timer = Peach.Interval(0.1f, OnUpdate);
+        }
+
+        void OnDestroy()
+        {
+            _timer.Dispose();
         }
 
         private void OnLevelChanged(bool isInit = false)

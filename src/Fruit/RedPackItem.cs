@@ -48,7 +48,7 @@ namespace Fruit
             counter += Time.deltaTime;
             if (counter > 1)
             {
-                countDownTime--;
+                countDownTime = Mathf.Max(0, countDownTime - 1);
                 // Subtracting instead of zeroing carries the leftover fraction into the next
                 // second, so uneven frame times do not slow the clock.
                 counter -= 1;

@@ -2,6 +2,7 @@ using Fruit.Data;
 using Fruit.Server;
 using Game.Cfg;
 using FennoLix;
+using FennoLix.Timers;
 using Singleton;
 using UnityEngine;
 
@@ -15,9 +16,16 @@ namespace Fruit
 
         public Animation AnimationTips;
 
+        private TimerInfo _timer;
+
         private void Awake()
         {
-            Peach.Interval(0.1f, OnUpdate);
+            _timer = Peach.Interval(0.1f, OnUpdate);
+        }
+
+        private void OnDestroy()
+        {
+            _timer.Dispose();
         }
 
         private void OnUpdate(int count)

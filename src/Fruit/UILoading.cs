@@ -22,6 +22,7 @@ namespace Fruit
         public Image SliderLoadingProgress;
         
         private bool _isClickStartGame;
+        private bool _isLoggingIn;
         private float _progress;
         private float Progress
         {
@@ -61,12 +62,15 @@ namespace Fruit
         {
             if (_isClickStartGame) return;
             _isClickStartGame = true;
-            StartLogin();
+            // A login under way loads the game when it ends.
+            if (!_isLoggingIn) StartLogin();
         }
 
         private async void StartLogin()
         {
+            _isLoggingIn = true;
             await LoginServer();
+            _isLoggingIn = false;
         }
 
         private async UniTask LoginServer()

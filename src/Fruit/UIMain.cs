@@ -40,22 +40,30 @@ namespace Fruit
 			RegistEvent();
 			
 			
-			Peach.Interval(1f, OnUpdate);
+			_timer = Peach.Interval(1f, OnUpdate);
 			curTime = ServerManager.ServerTime.NowStamp;
 		}
 
 		void RegistEvent()
 		{
-			Peach.RegisterEvent("event_update_red_packet_progress", OnRedOacketProgressChanged);
-			Peach.RegisterEvent("event_start_level", args => OnStartLevel());
-			Peach.RegisterEvent("event_pass_level", OnPassLevel);
-			Peach.RegisterEvent("event_level_changed", x => UpdateLevelState());
-			Peach.RegisterEvent("event_step_update", OnStepChanged);
+			Peach.RegisterEvent("event_update_red_packet_progress", OnRedOacketProgressChanged, this);
+			Peach.RegisterEvent("event_start_level", args => OnStartLevel(), this);
+			Peach.RegisterEvent("event_pass_level", OnPassLevel, this);
+			Peach.RegisterEvent("event_level_changed", x => UpdateLevelState(), this);
+			Peach.RegisterEvent("event_step_update", OnStepChanged, this);
 			Peach.RegisterEvent("event_show_connected_count", args =>
 			{
 				var e = args.Get<ShowConnectedCountArgs>(0);
 				OnShowConnectedCount(e);
-			});
+			}, this);
+		}
+
+		private FennoLix.Timers.TimerInfo _timer;
+
+		protected override void OnPageDestroy()
+		{
+			base.OnPageDestroy();
+			_timer.Dispose();
 		}
 
 		protected override void OnPageCreate(Arguments args)
@@ -256,7 +264,6 @@ namespace Fruit
 			{
 				TxtGetStepTime.SetActive(true);
 				TxtGetStepTime.text = ((StepData.NextTime.Value - curTime) / 3600) + "小时" + ((StepData.NextTime.Value-curTime)/60%60) + "分";
-				curTime++;
 			}
 			else
 			{
@@ -264,6 +271,7 @@ namespace Fruit
 				//免费领体力
 				Peach.PublishEvent("event_step_nextTime");
 			}
+			curTime++;
 		}
 		
 		void UpdateAutoPlayRemainTime()

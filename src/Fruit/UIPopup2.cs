@@ -124,6 +124,7 @@ namespace Fruit
 
         public async void Reward()
         {
+            buttonAD.interactable = false;
             ObreNo.AdsManager.AdsManager.Instance.RemoveAD();
             switch (pageType)
             {

@@ -14,8 +14,8 @@ namespace Fruit
         public UITaskItem[] UITaskItems;
         private void Awake()
         {
-            Peach.RegisterEvent("event_task_init", OnTaskInit);
-            Peach.RegisterEvent("event_task_update", OnTaskUpdate);
+            Peach.RegisterEvent("event_task_init", OnTaskInit, this);
+            Peach.RegisterEvent("event_task_update", OnTaskUpdate, this);
         }
 
         private void OnTaskInit(EventArguments args)
@@ -32,7 +32,7 @@ namespace Fruit
                     continue;
                 }
 
-                var uiTaskItem = UITaskItems[i];
+                var uiTaskItem = UITaskItems[index];
 
                 uiTaskItem.gameObject.SetActive(true);
                 uiTaskItem.Init(task);

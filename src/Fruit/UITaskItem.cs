@@ -158,12 +158,12 @@ namespace Fruit
         }
         private void Clear()
         {
-            // Killing the tweens first keeps their callbacks from running on an object that is
-            // about to be destroyed.
+            // Killing the move-in tween keeps its callback from running on an object that is about
+            // to be destroyed; the move-out tween is completed, so its callback releases the character.
             if(_tweenerMoveIn != null)
                 _tweenerMoveIn.Kill();
             if(_tweenerMoveOut != null)
-                _tweenerMoveOut.Kill();
+                _tweenerMoveOut.Kill(true);
             for (int i = 0, count = CharacterRootGo.transform.childCount; i < count; i++)
             {
                 Destroy(CharacterRootGo.transform.GetChild(i).gameObject);

@@ -67,7 +67,7 @@ namespace Fruit
         {
             if (string.IsNullOrEmpty(message)) return;
             var popup = await Peach.OpenPageAsync<UIToastPopup>(PREFAB_PATH, message);
-            await UniTask.Delay(1000);
+            await UniTask.Delay(1500);
             popup.Close();
         }
     }

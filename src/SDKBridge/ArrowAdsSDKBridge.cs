@@ -94,7 +94,7 @@ namespace SDKBridge
                     m_NativeAdSettings[placement] = settings;
                 }
             }
-            RectOffset rect = settings.nativeRect;
+            RectOffset rect = settings?.nativeRect ?? new RectOffset();
             m_AdsController.loadNativeAd(placement, string.Empty, rect.left, rect.right, rect.top, rect.bottom);
         }
 

@@ -15,7 +15,7 @@ namespace Game.Tests
             using (var game = new GameSession(server))
             {
                 dir = game.DataDir;
-                game.Run("click UIRoot/Canvas_Popup/UIPrivacyPopup/ui/agreeButton", "wait 2", Start);
+                game.Run("click UIRoot/Canvas_Popup/UIPrivacyPopup/ui/agreeButton", Start); // while the login begun on awake runs
                 Assert.Matches("正在加载...[1-9][0-9]?%", game.WaitFor("正在加载..."));
                 var screen = game.Run("wait 3");
                 Assert.Contains("page Canvas_Default/UIMain", screen);

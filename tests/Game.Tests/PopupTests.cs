@@ -111,7 +111,8 @@ namespace Game.Tests
             server.ClockShift = 1800 + 86400; // the next day: two free times again
             using (var game = Open(server, dir))
             {
-                var screen = game.Run(Main + "top/step/BtnGetStep", "wait 1");
+                server.ClockShift += 120; // two minutes on both clocks before the free time is taken
+                var screen = game.Run("wait 120", Main + "top/step/BtnGetStep", "wait 1");
                 Assert.Contains("hpd_z2", screen);
                 screen = game.Run(P1 + "buttonAD", "wait 2");
                 Assert.Contains(Video, screen);
@@ -162,8 +163,9 @@ namespace Game.Tests
             ClearUntil(game, "sg_hb");
             var screen = TapUntil(game, "sg_hb", sc => sc.Contains("UIPopup2"));
             Assert.Contains("image UIPopup2/ui/titleBG/titleImage: hb_z2", screen);
-            screen = game.Run(P2 + "buttonAD", "wait 1.5");
+            screen = game.Run(P2 + "buttonAD", P2 + "buttonAD", "wait 1.5"); // a double tap takes one red packet
             Assert.Equal(byVideo, screen.Contains(Video));
+            Assert.Single(Regex.Matches(screen, "page Canvas_Popup/UIPopup3"));
             Assert.Matches(@"^\+[0-9]+\.[0-9]{2}%$", Text(screen, "UIPopup3/ui/rewardText"));
             return screen;
         }

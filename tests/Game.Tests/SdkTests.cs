@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Arrow;
 using Bramero.Sdk;
@@ -123,6 +124,35 @@ namespace Game.Tests
             Assert.Equal("x", arrow.stats.GetRemoteConfig("missing", "x"));
             arrow.common.SetUserId("u42");
             Assert.Equal("u42", arrow.common.GetUserId());
+        }
+
+        [Fact]
+        public void ArrowBridgeLoadsANativeAdWithoutSettings()
+        {
+            Fresh();
+            new GameObject("ArrowSDK").AddComponent<ArrowSDK>();
+            new SDKBridge.ArrowAdsSDKBridge().LoadNativeAd("ad_nativebottom", null);
+            Assert.Contains(DeviceLog.Lines, l => l.StartsWith("ads loadNative ad_nativebottom"));
+        }
+
+        [Fact]
+        public void ArrowEventValuesStayNumbersUnderACommaLocale()
+        {
+            Fresh();
+            var arrow = new GameObject("ArrowSDK").AddComponent<ArrowSDK>();
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                arrow.stats.LogEvent("score", 1.5);
+                arrow.stats.logEvent("time", 0.25f);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Contains("event score 1.5", DeviceLog.Lines);
+            Assert.Contains("event time 0.25", DeviceLog.Lines);
         }
 
         [Fact]

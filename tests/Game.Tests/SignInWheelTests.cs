@@ -56,7 +56,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FailedVideoLeavesTheDaySignable()
+        public void FailedVideoLeavesTheDaySignableAndGivesNoWheelSpin()
         {
             using var game = new GameSession(env: ("DEVICE_RV_FAIL", "1"));
             game.Run(Login, "wait 2", LoginTests.Start, "wait 6", "click UIRoot/Canvas_Default/UIMain/left/BtnSevenDayAward", "wait 1");
@@ -64,6 +64,13 @@ namespace Game.Tests
             Assert.Contains("device: ads -> error", screen);
             Assert.Equal(("获取进度", 0), (State(screen, 1), game.Server.State.Users.Single().SignInDays));
             Assert.DoesNotContain("UIPopup3", screen);
+
+            game.Run("click " + SignIn + "BtnClose", "wait 1", "click UIRoot/Canvas_Default/UIMain/left/BtnWheel", "wait 2.5");
+            for (int spin = 1; spin <= 3; spin++)
+                game.Run("click " + Wheel + "playBtn", "wait 5", Take, "click UIRoot/Canvas_Popup/UIPopup1/ui/buttonClose", "wait 0.5");
+            screen = game.Run("click " + Wheel + "playBtn", "wait 5");
+            Assert.Contains("device: ads -> error", screen);
+            Assert.Contains("freeCountText: 剩余7次", screen);
         }
 
         [Fact]

@@ -89,6 +89,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CancelledWeChatLoginLetsTheNextWithdrawBindAgain()
+        {
+            using var game = new GameSession(env: ("DEVICE_AUTH_FAIL", "1"));
+            Login(game);
+            Prepare(game.Server, u => (u.Level, u.Progress) = (3, 1));
+            OpenList(game);
+            game.Run(Row(1), "wait 1", Withdraw, "wait 1", Withdraw, "wait 1");
+            Assert.Equal(2, game.Server.Log.Count(l => l.StartsWith("/api/user/wechat/sign")));
+            Assert.DoesNotContain(game.Server.Log, l => l.StartsWith("/api/user/wechat/bind"));
+        }
+
+        [Fact]
         public void PastTheDailyLimitTheServerRefusesAndTheRowsCountDown()
         {
             using var server = Server.Start();

@@ -27,42 +27,42 @@ namespace Bramero.Sdk
 
         public void ready(string adType, string adPlacement)
         {
-            AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.ready,adType,adPlacement));
+            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.ready,adType,adPlacement));
         }
 
         public void shown(string adType, string adPlacement)
         {
-            AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.shown,adType,adPlacement));
+            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.shown,adType,adPlacement));
         }
 
         public void opened(string adType, string adPlacement)
         {
-            AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.opened,adType,adPlacement));
+            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.opened,adType,adPlacement));
         }
 
         public void clicked(string adType, string adPlacement)
         {
-            AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.clicked,adType,adPlacement));
+            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.clicked,adType,adPlacement));
         }
 
         public void closed(string adType, string adPlacement)
         {
-            AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.closed,adType,adPlacement));
+            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.closed,adType,adPlacement));
         }
 
         public void error(string adType, string adPlacement, int errorCode, string errorMessage)
         {
-            AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.error,adType,adPlacement,errorCode,errorMessage));
+            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.error,adType,adPlacement,errorCode,errorMessage));
         }
 
         public void rewarded(string adType, string adPlacement)
         {
-            AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.rewarded, adType, adPlacement));
+            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.rewarded, adType, adPlacement));
         }
 
         public void playended(string adType, string adPlacement)
         {
-            AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.playended,adType,adPlacement));
+            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.playended,adType,adPlacement));
         }
     }
 }

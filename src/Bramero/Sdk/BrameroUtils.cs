@@ -13,13 +13,14 @@ namespace Bramero.Sdk
 
 		public static string DESEnCode(string pToEncrypt, string sKey)
 		{
-			DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+			using DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 			byte[] inputByteArray = Encoding.GetEncoding("UTF-8").GetBytes(pToEncrypt);
 			des.Key = Encoding.ASCII.GetBytes(sKey);
 			des.IV = Encoding.ASCII.GetBytes(sKey);
 
-			MemoryStream ms = new MemoryStream();
-			CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(), CryptoStreamMode.Write);
+			using MemoryStream ms = new MemoryStream();
+			using ICryptoTransform transform = des.CreateEncryptor();
+			using CryptoStream cs = new CryptoStream(ms, transform, CryptoStreamMode.Write);
 			cs.Write(inputByteArray, 0, inputByteArray.Length);
 			cs.FlushFinalBlock();
 
@@ -35,7 +36,7 @@ namespace Bramero.Sdk
 		public static string DESDeCode(string code, string sKey)
 		{
 			string pToDecrypt = Encoding.UTF8.GetString(Convert.FromBase64String(code));
-			DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+			using DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 
 			byte[] inputByteArray = new byte[pToDecrypt.Length / 2];
 
@@ -47,8 +48,9 @@ namespace Bramero.Sdk
 
 			des.Key = Encoding.ASCII.GetBytes(sKey);
 			des.IV = Encoding.ASCII.GetBytes(sKey);
-			MemoryStream ms = new MemoryStream();
-			CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Write);
+			using MemoryStream ms = new MemoryStream();
+			using ICryptoTransform transform = des.CreateDecryptor();
+			using CryptoStream cs = new CryptoStream(ms, transform, CryptoStreamMode.Write);
 			cs.Write(inputByteArray, 0, inputByteArray.Length);
 			cs.FlushFinalBlock();
 			return Encoding.UTF8.GetString(ms.ToArray());
@@ -56,7 +58,7 @@ namespace Bramero.Sdk
 
 		public static string getPlatform()
 		{
-			return RuntimePlatform.Android.ToString();
+			return Application.platform.ToString();
 		}
 
 	}

@@ -136,11 +136,11 @@ namespace Bramero.Sdk
             Debug.Log("LogMessageCallback action" + action + "resultJson:" + resultJson);
             if (action.Equals("facebookLogin"))
             {
-                SupportHelper.messageCallQueue.Enqueue(new FbLoginResult(action, resultJson, errorCode, errorMessage));
+                lock (SupportHelper.messageCallQueue) SupportHelper.messageCallQueue.Enqueue(new FbLoginResult(action, resultJson, errorCode, errorMessage));
             }
             else
             {
-                SupportHelper.messageCallQueue.Enqueue(new MessageCallBackSession(action, resultJson, errorCode, errorMessage));
+                lock (SupportHelper.messageCallQueue) SupportHelper.messageCallQueue.Enqueue(new MessageCallBackSession(action, resultJson, errorCode, errorMessage));
             }
         }
     }

@@ -41,6 +41,11 @@ namespace Bramero.Sdk
             this.iEvent = new EventTrackerAndroidManager(marsSDk);
             this.iRemoteConfig = new RemoteConfigAndroidManager( marsSDk);
             this.iSupport = new SupportAndroidManager(marsSDk);
+#else
+            this.iAds = new AdsDefaultManager();
+            this.iEvent = new EventTrackerDefaultManger();
+            this.iRemoteConfig = new RemoteConfigDefaultManager();
+            this.iSupport = new SupportDefaultManager();
 #endif
             StartCoroutine(sendAdListenerCallBackWithQune());
             StartCoroutine(sendMessageCallbackAction());
@@ -52,7 +57,8 @@ namespace Bramero.Sdk
             {
                 if (SupportHelper.messageCallQueue.Count > 0 && SupportHelper.messageCallDelegate != null)
                 {
-                   MessageCallBackSession sessoin =  SupportHelper.messageCallQueue.Dequeue();
+                   MessageCallBackSession sessoin;
+                   lock (SupportHelper.messageCallQueue) sessoin = SupportHelper.messageCallQueue.Dequeue();
                    SupportHelper.messageCallDelegate.Invoke(sessoin);
                    SupportHelper.messageCallDelegate = null;
                 }
@@ -66,7 +72,8 @@ namespace Bramero.Sdk
             {
                 if (AdsHelper.callDelegate.Count > 0)
                 {
-                    CallBackSession session = AdsHelper.callDelegate.Dequeue();
+                    CallBackSession session;
+                    lock (AdsHelper.callDelegate) session = AdsHelper.callDelegate.Dequeue();
                     if (session != null)
                     {
                         switch (session.action)

@@ -231,11 +231,12 @@ namespace Fruit.Server
             if (_isWechatBinding == true) return null;
 
             m_BindFinish = false;
+            m_BindRes = null;
             _isWechatBinding = true;
 
             await SignAsync();
             ServerResponse<BindResponse> bindResponse = await WaitForBindFinish();
-            if (bindResponse.code == 0)
+            if (bindResponse?.code == 0)
             {
                 UnityEngine.Debug.Log("==========绑定成功");
                 PlayerDataManager.Instance.UserInfo.avatar = bindResponse.data.avatar;
@@ -275,6 +276,7 @@ namespace Fruit.Server
             catch (System.Exception)
             {
                 UIToastPopup.Show("请求签名失败请检查网络");
+                m_BindFinish = true;
             }
         }
 
@@ -282,9 +284,14 @@ namespace Fruit.Server
 
         static void OnAuthResult(AuthMessage message)
         {
+            ArrowSDK.INSTANCE.auth.authResultCallback -= OnAuthResult;
             if (message.status == 200)
             {
                 BindAsync(message.auth_code).Forget();
+            }
+            else
+            {
+                m_BindFinish = true;
             }
         }
 

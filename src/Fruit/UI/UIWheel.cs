@@ -156,8 +156,8 @@ namespace Fruit.UI
 
         /// <summary>
         /// Free spins are used first. Once they are gone an ad is shown, and the wheel spins
-        /// whatever the ad result, with _watchRV holding that result. The ticket count is not
-        /// changed here.
+        /// only when the ad reports success, with _watchRV set. The ticket count is not changed
+        /// here.
         /// </summary>
         public async void OnPlayClick()
         {
@@ -168,6 +168,7 @@ namespace Fruit.UI
                     "ad_common",
                     EventKeys.ad_turntablereward
                 );
+                if (!result) return;
                 _watchRV = result;
             }
             else

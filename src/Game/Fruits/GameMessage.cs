@@ -229,7 +229,7 @@ namespace Game.Fruits
         private void MouseEvent()
         {
             Vector3 v3 = uiCamera.ScreenToWorldPoint(Input.mousePosition);
-            RaycastHit2D hit = Physics2D.Raycast(new Vector2(v3.x, v3.y), Vector2.one);
+            RaycastHit2D hit = Physics2D.Raycast(new Vector2(v3.x, v3.y), Vector2.zero);
 
             if (IsAutimatically)
             {
@@ -1422,7 +1422,7 @@ namespace Game.Fruits
 
 
 
-                    Task(_taskType, GetTaskCount(AutomaticallyEliminateList), false);
+                    Task((int)item.mFruitType, GetTaskCount(AutomaticallyEliminateList), false);
                     EnterCreate(AutomaticallyEliminateList.Count, false);
 
                     if (AutomaticallyEliminateList.Count > CSharpSingleton<DateMessage>.Instance.FruitsCount && IsRandomBattery(CSharpSingleton<DateMessage>.Instance.BombProbability) && AutomaticallyEliminateList[0] != null)
