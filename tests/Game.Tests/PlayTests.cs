@@ -93,10 +93,10 @@ namespace Game.Tests
             var tasks = Tasks(screen);
             // a press on the widest gap among the fruits, with fruits above it and up to its right, touches none
             var fruits = GameSession.Fruits(screen);
-            var gap = (from x in Enumerable.Range(15, 150) from y in Enumerable.Range(35, 160)
-                       where fruits.Count(f => f.y > 4 * y + 46) > 3 && fruits.Any(f => f.x > 4 * x && Math.Abs(f.x - 4 * x - (f.y - 4 * y)) < 46)
-                       orderby fruits.Min(f => Math.Sqrt(Math.Pow(f.x - 4 * x, 2) + Math.Pow(f.y - 4 * y, 2))) descending
-                       select (x: 4 * x, y: 4 * y)).First();
+            var gap = (from x in Enumerable.Range(15, 150).Select(i => 4 * i) from y in Enumerable.Range(35, 160).Select(i => 4 * i)
+                       where fruits.Count(f => f.y > y + 46) > 3 && fruits.Any(f => f.x > x && Math.Abs(f.x - x - (f.y - y)) < 46)
+                       orderby fruits.Min(f => Math.Sqrt(Math.Pow(f.x - x, 2) + Math.Pow(f.y - y, 2))) descending
+                       select (x, y)).First();
             Assert.DoesNotContain("TxtConnectedCount", game.Run($"down {gap.x} {gap.y}"));
             game.Run("up");
             var pair = Group(screen, new[] { "sg_cm", "sg_lm", "sg_nm" }, 2);
