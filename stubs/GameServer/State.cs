@@ -30,7 +30,7 @@ namespace GameServer
         public string Amount, Date;
     }
 
-    // Field names as the client's Fruit.Server.BaseConfig; values let every job run.
+    // Field names as the client's Fruit.Server.BaseConfig.
     public class BaseConfig
     {
         public int guide_show_duration = 3;
