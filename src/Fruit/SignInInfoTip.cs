@@ -64,10 +64,10 @@ namespace Fruit
             {
                 if (animation.isPlaying)
                 {
-                    var proceduralClip = animation[animationName];
-                    proceduralClip.time = 0f;
+                    var state = animation[animationName];
+                    state.time = 0f;
                     animation.Sample();
-                    proceduralClip.enabled = false;
+                    state.enabled = false;
                 }
             }
         }

@@ -133,11 +133,11 @@ namespace Fruit
 
             foreach (TaskEntity entity in list)
             {
-                var temp = entity.Elements;
-                if (temp[0].type == temp[1].type)
+                var elements = entity.Elements;
+                if (elements[0].type == elements[1].type)
                 {
-                    temp[0].count += temp[1].count;
-                    entity.Elements.Remove(temp[1]);
+                    elements[0].count += elements[1].count;
+                    entity.Elements.Remove(elements[1]);
                 }
             }
 

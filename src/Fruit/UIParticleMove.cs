@@ -1,5 +1,5 @@
 /*
- * Flies a burst of sprites (ScriptsName from the main atlas) from a start point to a target along
+ * Flies a burst of sprites (SpriteName from the main atlas) from a start point to a target along
  * random Bezier curves (Movie.MyUtils.BezierUtils), moved each frame, then removes them. The whole
  * burst ends within TotalTime. Points given to SetPos are world positions, or local ones of this
  * object when isWorld is false; TargetRect, when set, is the target instead of the end point.
@@ -15,7 +15,7 @@ namespace Fruit
 {
     public class UIParticleMove : MonoBehaviour
     {
-        public string ScriptsName = Game.Fruits.DateMessage.Red;
+        public string SpriteName = Game.Fruits.DateMessage.Red;
         public RectTransform TargetRect;
         public float TotalTime = 1f;
         public float SpriteSize = 60f;
@@ -44,7 +44,7 @@ namespace Fruit
         {
             Vector3 start = _isWorld ? _start : transform.TransformPoint(_start);
             Vector3 end = TargetRect != null ? TargetRect.position : _isWorld ? _end : transform.TransformPoint(_end);
-            string spriteName = ScriptsName;
+            string spriteName = SpriteName;
             Peach.LoadAsync<SpriteAtlas>(Consts.MAIN_ATLAS_PATH, atlas =>
             {
                 Sprite sprite = atlas != null ? atlas.GetSprite(spriteName) : null;
@@ -57,7 +57,7 @@ namespace Fruit
 
         private void AddFlight(Sprite sprite, Vector3 start, Vector3 end, float delay)
         {
-            var go = new GameObject(ScriptsName);
+            var go = new GameObject(SpriteName);
             var rect = go.AddComponent<RectTransform>();
             rect.SetParent(transform, false);
             rect.sizeDelta = new Vector2(SpriteSize, SpriteSize);

@@ -50,7 +50,7 @@ namespace Fruit
         protected override void OnPageAwake()
         {
             buttonAD.AddButtonClick(GetADReward, this);
-            buttonClose.AddButtonClick(GetRewardAsync, this);
+            buttonClose.AddButtonClick(GetReward, this);
         }
 
         protected override void OnPageCreate(Arguments args)
@@ -203,7 +203,7 @@ namespace Fruit
             PlayCloseAnimation();
         }
 
-        private void GetRewardAsync()
+        private void GetReward()
         {
             if (pageType == PopupType.FreeStep)
             {

@@ -114,9 +114,9 @@ namespace Fruit
 
         private void RandomValue()
         {
-            var minLevelData = level.GetEntryByIndex(PlayerDataManager.Instance.UserInfo.level - 1);
-            float minValue = minLevelData.MinxReward;
-            float maxValue = minLevelData.MaxReward;
+            var levelEntry = level.GetEntryByIndex(PlayerDataManager.Instance.UserInfo.level - 1);
+            float minValue = levelEntry.MinxReward;
+            float maxValue = levelEntry.MaxReward;
             redPackValue = Random.Range(minValue, maxValue);
             SetReward(redPackValue);
         }

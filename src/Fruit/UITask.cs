@@ -58,14 +58,14 @@ namespace Fruit
                     return;
                 }
 
-                var targetT = targetTaskItem.GetTaskElemntItem(taskManager.TargetElementId);
-                if (targetT == null)
+                var targetElementItem = targetTaskItem.GetTaskElemntItem(taskManager.TargetElementId);
+                if (targetElementItem == null)
                 {
                     taskManager.TargetTaskId = -1;
                     return;
                 }
 
-                taskManager.TargetElementPos = targetT.transform.position;
+                taskManager.TargetElementPos = targetElementItem.transform.position;
             }
 
             for (int i = 0; i < taskList.Count; i++)

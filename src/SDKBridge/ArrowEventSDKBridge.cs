@@ -78,9 +78,9 @@ namespace SDKBridge
             {
                 return obj as Dictionary<string, object>;
             }
-            JSONObject jSONObject = new JSONObject(JsonUtility.ToJson(obj));
+            JSONObject jsonObject = new JSONObject(JsonUtility.ToJson(obj));
             Dictionary<string, object> param = new Dictionary<string, object>();
-            foreach (var item in jSONObject.ToDictionary())
+            foreach (var item in jsonObject.ToDictionary())
             {
                 if (!param.ContainsKey(item.Key))
                 {

@@ -1,7 +1,7 @@
 /*
  * Parses the string event data from the native ad layer into typed values, and holds the shared
  * state that links native callbacks to the game. Each CallBackSession looks up its ad unit in
- * AdsHelper.ads when it is built, and is then queued on callDelegate to be taken off in order.
+ * AdsHelper.ads when it is built, and is then queued on callbackQueue to be taken off in order.
  * Because the lookup happens at construction, units must already be in ads when events arrive;
  * otherwise the session carries a null unit.
  */
@@ -45,7 +45,7 @@ namespace Bramero.Sdk
         /// case.
         /// </summary>
         public static List<AdUnit> ads = new List<AdUnit>();
-        public static Queue<CallBackSession> callDelegate = new Queue<CallBackSession>();
+        public static Queue<CallBackSession> callbackQueue = new Queue<CallBackSession>();
         public static AdType GetAdType(string adType)
         {
             try

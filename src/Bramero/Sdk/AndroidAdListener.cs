@@ -1,6 +1,6 @@
 /*
  * Receives ad lifecycle callbacks from the native Android layer and turns each one into a
- * CallBackSession on AdsHelper.callDelegate. Nothing is sent to the game here: each handler only
+ * CallBackSession on AdsHelper.callbackQueue. Nothing is sent to the game here: each handler only
  * records the event and its ad unit, and the queue is drained elsewhere in arrival order.
  */
 using Bramero.Sdk;
@@ -27,42 +27,42 @@ namespace Bramero.Sdk
 
         public void ready(string adType, string adPlacement)
         {
-            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.ready,adType,adPlacement));
+            lock (AdsHelper.callbackQueue) AdsHelper.callbackQueue.Enqueue(new CallBackSession(AdAction.ready,adType,adPlacement));
         }
 
         public void shown(string adType, string adPlacement)
         {
-            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.shown,adType,adPlacement));
+            lock (AdsHelper.callbackQueue) AdsHelper.callbackQueue.Enqueue(new CallBackSession(AdAction.shown,adType,adPlacement));
         }
 
         public void opened(string adType, string adPlacement)
         {
-            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.opened,adType,adPlacement));
+            lock (AdsHelper.callbackQueue) AdsHelper.callbackQueue.Enqueue(new CallBackSession(AdAction.opened,adType,adPlacement));
         }
 
         public void clicked(string adType, string adPlacement)
         {
-            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.clicked,adType,adPlacement));
+            lock (AdsHelper.callbackQueue) AdsHelper.callbackQueue.Enqueue(new CallBackSession(AdAction.clicked,adType,adPlacement));
         }
 
         public void closed(string adType, string adPlacement)
         {
-            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.closed,adType,adPlacement));
+            lock (AdsHelper.callbackQueue) AdsHelper.callbackQueue.Enqueue(new CallBackSession(AdAction.closed,adType,adPlacement));
         }
 
         public void error(string adType, string adPlacement, int errorCode, string errorMessage)
         {
-            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.error,adType,adPlacement,errorCode,errorMessage));
+            lock (AdsHelper.callbackQueue) AdsHelper.callbackQueue.Enqueue(new CallBackSession(AdAction.error,adType,adPlacement,errorCode,errorMessage));
         }
 
         public void rewarded(string adType, string adPlacement)
         {
-            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.rewarded, adType, adPlacement));
+            lock (AdsHelper.callbackQueue) AdsHelper.callbackQueue.Enqueue(new CallBackSession(AdAction.rewarded, adType, adPlacement));
         }
 
         public void playended(string adType, string adPlacement)
         {
-            lock (AdsHelper.callDelegate) AdsHelper.callDelegate.Enqueue(new CallBackSession(AdAction.playended,adType,adPlacement));
+            lock (AdsHelper.callbackQueue) AdsHelper.callbackQueue.Enqueue(new CallBackSession(AdAction.playended,adType,adPlacement));
         }
     }
 }

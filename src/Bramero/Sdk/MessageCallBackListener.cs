@@ -228,9 +228,9 @@ namespace Bramero.Sdk
                 var data = new Dictionary<string, string>();
                 data.Add("log", logData.Log);
                 data.Add("track", logData.Track);
-                var lStr = Newtonsoft.Json.JsonConvert.SerializeObject(data);
-                SdkManager.INSTANCE.LogFireBaseEvent("LogError", lStr);
-                SdkManager.INSTANCE.LogAppsFlyerEvent("LogError", lStr);
+                var json = Newtonsoft.Json.JsonConvert.SerializeObject(data);
+                SdkManager.INSTANCE.LogFireBaseEvent("LogError", json);
+                SdkManager.INSTANCE.LogAppsFlyerEvent("LogError", json);
             }
         }
     }

@@ -70,10 +70,10 @@ namespace Bramero.Sdk
         {
             while (true)
             {
-                if (AdsHelper.callDelegate.Count > 0)
+                if (AdsHelper.callbackQueue.Count > 0)
                 {
                     CallBackSession session;
-                    lock (AdsHelper.callDelegate) session = AdsHelper.callDelegate.Dequeue();
+                    lock (AdsHelper.callbackQueue) session = AdsHelper.callbackQueue.Dequeue();
                     if (session != null)
                     {
                         switch (session.action)

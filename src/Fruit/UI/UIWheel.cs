@@ -64,7 +64,7 @@ namespace Fruit.UI
         /// <summary>
         /// Setter only; both callers pass WheelTicketCount, so the label shows tickets left.
         /// </summary>
-        public int FreeCount
+        public int TicketCount
         {
             set
             {
@@ -79,7 +79,7 @@ namespace Fruit.UI
             playBtn.AddButtonClick(OnPlayClick, this);
             closeBtn.AddButtonClick(ClosePage, this);
             // AddTo ties the subscription to this page, so it is disposed with it.
-            WheelData.WheelTicketCount.Subscribe(x => { FreeCount = x; }).AddTo(this);
+            WheelData.WheelTicketCount.Subscribe(x => { TicketCount = x; }).AddTo(this);
             // Called directly so that the scale-in animation also plays on awake.
             OnPageCreate(null);
             List<TurntableEntry> rewardList = new List<TurntableEntry>();
@@ -191,7 +191,7 @@ namespace Fruit.UI
         /// </summary>
         private void UpdatePage()
         {
-            FreeCount = WheelData.WheelTicketCount.Value;
+            TicketCount = WheelData.WheelTicketCount.Value;
             if (WheelData.WheelTicketCount.Value <= 0)
             {
                 playBtn.interactable = false;

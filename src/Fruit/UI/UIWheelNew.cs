@@ -53,7 +53,7 @@ namespace Fruit.UI
         /// <summary>
         /// Maps a two-character reward category to a sprite name in the wheel atlas.
         /// </summary>
-        Dictionary<String, String> spritePath = new Dictionary<string, string>();
+        Dictionary<String, String> spriteNames = new Dictionary<string, string>();
         public CricleGridLayout CricleGridLayout;
 
         public class AngleArea
@@ -65,7 +65,7 @@ namespace Fruit.UI
         
         private AngleArea[] _angleAreaArray;
 
-        public int FreeCount
+        public int TicketCount
         {
             set { freeCountText.text = $"剩余{value}次"; }
         }
@@ -111,9 +111,9 @@ namespace Fruit.UI
             int wheelItemCount = _wheelConfig.GetEntryCount();
             // Integer division, e.g. 8 entries give 45° and 7 give 51°.
             CricleGridLayout.Angle = 360 / wheelItemCount;
-            spritePath.Add("红包","hongbao");
-            spritePath.Add("炸弹","zhadan");
-            spritePath.Add("步数","bushu");
+            spriteNames.Add("红包","hongbao");
+            spriteNames.Add("炸弹","zhadan");
+            spriteNames.Add("步数","bushu");
             _atlas = new SpriteAtlas();
             SpriteAtlas atlas = await Peach.LoadAsync<SpriteAtlas>("Wheel/Atlas/Atlas", null);
             _atlas = atlas;
@@ -128,10 +128,10 @@ namespace Fruit.UI
                 wheelItemDatas.Add(data);
                 
                 // Takes the characters at index 2 and 3, e.g. "少量红包" gives "红包". The result must
-                // be a spritePath key, and names shorter than four characters throw.
+                // be a spriteNames key, and names shorter than four characters throw.
                 string str = data.Type.Substring(2,2);
                 // The amount is shown with float formatting, e.g. 50 displays as "50".
-                localItem.UpdateWheelItem(_atlas.GetSprite(spritePath[str]), data.Amount.ToString());
+                localItem.UpdateWheelItem(_atlas.GetSprite(spriteNames[str]), data.Amount.ToString());
                 _rewardValue.Add(entry.Task,entry.Reward);
             }
 
@@ -232,16 +232,16 @@ namespace Fruit.UI
             var maxValue = 1f;
                             float rand =UnityEngine.Random.Range(0f, maxValue);
                  Debug.Log($"random:{rand}");
-            float tmpWR = 0.0f;
+            float cumulativeProbability = 0.0f;
             foreach (var entry in wheelItemDatas)
             {
                 if (rv) {
-                    tmpWR += entry.RvProbability;
+                    cumulativeProbability += entry.RvProbability;
                 } else {
-                    tmpWR += entry.FreeProbability;
+                    cumulativeProbability += entry.FreeProbability;
                 } 
                
-                if (rand <= tmpWR)
+                if (rand <= cumulativeProbability)
                 {
                     randomEntry = entry;
                     break;
@@ -264,7 +264,7 @@ namespace Fruit.UI
         /// </summary>
         private void UpdatePage()
         {
-            FreeCount = WheelData.WheelTicketCount.Value;
+            TicketCount = WheelData.WheelTicketCount.Value;
             if (WheelData.WheelTicketCount.Value <= 0)
             {
                 playBtn.interactable = false;

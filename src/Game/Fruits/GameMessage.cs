@@ -1504,7 +1504,7 @@ namespace Game.Fruits
             {
                 var uiparticleMove = main.transform.Find("UIParticleMoveMain").GetComponent<UIParticleMove>();
                 uiparticleMove.SetPos(_firstPos, TaskManager.Instance.TargetElementPos, true);
-                uiparticleMove.ScriptsName = DateMessage.GetFruitSpriteName(type);
+                uiparticleMove.SpriteName = DateMessage.GetFruitSpriteName(type);
                 uiparticleMove.BoombToCollectCurrency(5);
             }
         }

@@ -5,7 +5,7 @@ namespace Movie.MyUtils
     public class BezierUtils
     {
         //计算公式： B(t) = P0 * (1-t)^2 + 2 * P1 * t * (1-t) + P2 * t^2   t ∈ [0,1]
-        private static Vector3 CalculateCubicBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
+        private static Vector3 CalculateQuadraticBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
         {
             var u = 1 - t;
             var tt = t * t;
@@ -22,7 +22,7 @@ namespace Movie.MyUtils
             Vector3[] path = new Vector3[segmentNum];
             for (int i = 1; i <= segmentNum; i++)
             {
-                var point = CalculateCubicBezierPoint(i / (float)segmentNum, startPoint, controlPoint, endPoint);
+                var point = CalculateQuadraticBezierPoint(i / (float)segmentNum, startPoint, controlPoint, endPoint);
                 path[i - 1] = point;
             }
             return path;
