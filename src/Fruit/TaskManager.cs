@@ -82,7 +82,7 @@ namespace Fruit
             var randomChId = new List<int>();
 
             //随机角色
-            for (int i = 1; i <= 14; i++)
+            for (int i = 1; i <= Consts.max_character_count; i++)
             {
                 randomChId.Add(i);
             }
@@ -104,7 +104,7 @@ namespace Fruit
 
             //随机水果总数
             var randomTypeList = new List<int>();
-            int allCellCount = config.People * 2;//玩家角色每次最多拥有的水果数
+            int allCellCount = config.People * Consts.max_task_element_count;//玩家角色每次最多拥有的水果数
 
             for (int i = config.Type.Length; i < allCellCount; i++)
             {
@@ -128,7 +128,7 @@ namespace Fruit
                     residueNum -= count; //每次随机后，从总数中减去该类型的数量
                 }
 
-                list[i / 2].Elements.Add(new TaskElement() { type = randomTypeList[i], count = count, finishCount = 0 });
+                list[i / Consts.max_task_element_count].Elements.Add(new TaskElement() { type = randomTypeList[i], count = count, finishCount = 0 });
             }
 
             foreach (TaskEntity entity in list)

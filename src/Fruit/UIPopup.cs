@@ -145,8 +145,7 @@ namespace Fruit
         private async void LoadSprite()
         {
             _atlas = new SpriteAtlas();
-            SpriteAtlas spriteAtlas = await Peach.LoadAsync<SpriteAtlas>("PopUp/Atlas/Atlas");
-            _atlas = spriteAtlas;
+            _atlas = await Peach.LoadAsync<SpriteAtlas>("PopUp/Atlas/Atlas");
             Debug.Log("加载图片完成");
             UpdatePage(pageType);
         }
@@ -226,7 +225,7 @@ namespace Fruit
             }
             else if (StepData.FreeTime.Value == 1)
             {
-                StepData.NextTime.Value = (long)Fruit.Server.ServerManager.ServerTime.Tomorrow.DateTimeToUnixTimeStamp();
+                StepData.NextTime.Value = Fruit.Server.ServerManager.ServerTime.Tomorrow.DateTimeToUnixTimeStamp();
             }
             StepData.FreeTime.Value -= 1;
             Peach.PublishEvent("event_step_nextTime");
@@ -256,9 +255,9 @@ namespace Fruit
         {
             if (rewardValue == -1)
             {
-                if(ItemData.BombCount.Value + PlayerDataManager.Instance.BaseConfig.rv_reward_bomb_count > 99)
+                if(ItemData.BombCount.Value + PlayerDataManager.Instance.BaseConfig.rv_reward_bomb_count > Consts.max_bmob_count)
                 {
-                    ItemData.BombCount.Value = 99;
+                    ItemData.BombCount.Value = Consts.max_bmob_count;
                     UIToastPopup.Show("当前炸弹数值已超过上限");
                 }
                 else
@@ -268,9 +267,9 @@ namespace Fruit
             }
             else
             {
-                if(ItemData.BombCount.Value + rewardValue > 99)
+                if(ItemData.BombCount.Value + rewardValue > Consts.max_bmob_count)
                 {
-                    ItemData.BombCount.Value = 99;
+                    ItemData.BombCount.Value = Consts.max_bmob_count;
                     UIToastPopup.Show("当前炸弹数值已超过上限");
                 }
                 else

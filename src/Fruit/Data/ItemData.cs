@@ -40,7 +40,7 @@ namespace Fruit.Data
             {
                 // Only the stored field is capped at 99; the property keeps the larger value, so
                 // setting 120 saves 99 while BombCount.Value stays 120 until the next load.
-                _bombCount = Math.Min(value, 99);
+                _bombCount = Math.Min(value, Consts.max_bmob_count);
 
                 Peach.PublishEvent("event_bmob_count_changed");
                 Save();

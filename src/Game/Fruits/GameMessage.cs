@@ -259,7 +259,7 @@ namespace Game.Fruits
 
                     if (hit.transform.GetComponent<FruitsItem>().getMagnitude <= 0.2f)
                     {
-                        if ((int)hit.transform.GetComponent<FruitsItem>().mFruitType < 10)
+                        if ((int)hit.transform.GetComponent<FruitsItem>().mFruitType < DateMessage.FirstMAX)
                         {
                             firstFruitsItem = hit.transform.GetComponent<FruitsItem>();
                             _taskType = (int)firstFruitsItem.mFruitType;
@@ -522,7 +522,7 @@ namespace Game.Fruits
                     {
                         return;
                     }
-                    if ((int)firstFruitsItem.mFruitType >= 10 && fruitsItemsList.Contains(item))
+                    if ((int)firstFruitsItem.mFruitType >= DateMessage.FirstMAX && fruitsItemsList.Contains(item))
                     {
                         firstFruitsItem = item;
                         AutomaticTip(firstFruitsItem);
@@ -530,7 +530,7 @@ namespace Game.Fruits
 
 
                     }
-                    if (item.mFruitType == firstFruitsItem.mFruitType || (int)item.mFruitType >= 10)
+                    if (item.mFruitType == firstFruitsItem.mFruitType || (int)item.mFruitType >= DateMessage.FirstMAX)
                     {
                         if (!RayFruitsItemList.Contains(item))
                         {
@@ -568,7 +568,7 @@ namespace Game.Fruits
             {
                 if (items[i] != null)
                 {
-                    if ((int)items[i].mFruitType < 10)
+                    if ((int)items[i].mFruitType < DateMessage.FirstMAX)
                     {
                         Count += 1;
                     }
@@ -585,7 +585,7 @@ namespace Game.Fruits
         /// <param name="count"></param>
         private void Task(int type, int count, bool IsBomb)
         {
-            if (type >= 10) { return; }
+            if (type >= DateMessage.FirstMAX) { return; }
            
             var args = new FruitClearArgs()
             {
@@ -608,7 +608,7 @@ namespace Game.Fruits
 
             for (int i = 0; i < items.Count; i++)
             {
-                if ((int)items[i].mFruitType >= 10)
+                if ((int)items[i].mFruitType >= DateMessage.FirstMAX)
                 {
                     IsClean = true;
                 }
@@ -659,7 +659,7 @@ namespace Game.Fruits
         private void Create(string path, Vector3 pos)
         {
 
-            if (fruitsItemsList.Count > 50)
+            if (fruitsItemsList.Count > fuitGameNum)
             {
                 return;
             }
@@ -689,7 +689,7 @@ namespace Game.Fruits
 
 
             int NumCount = Count;
-            NumCount = 50 - fruitsItemsList.Count;
+            NumCount = fuitGameNum - fruitsItemsList.Count;
             int repeatCount = Count / 4 + 1;
             bool IsLeftRight = false;
             float time = 0.2f;
@@ -855,7 +855,7 @@ namespace Game.Fruits
                     Dictionary<int, int> fruitCount = new Dictionary<int, int>();
                     for (int i = 0; i < removeBom.Count; i++)
                     {
-                        if ((int)removeBom[i].mFruitType < 10)
+                        if ((int)removeBom[i].mFruitType < DateMessage.FirstMAX)
                         {
                             if (!fruitCount.ContainsKey((int)removeBom[i].mFruitType))
                             {
