@@ -67,8 +67,7 @@ namespace Arrow
                 try {
                     string resquestBody = "";
                     if(mRequest.uploadHandler != null && mRequest.uploadHandler.data != null && mRequest.uploadHandler.data.Length > 0) {
-                        byte[] data = mRequest.uploadHandler.data;
-                        resquestBody = Encoding.Default.GetString(data);
+                        resquestBody = Encoding.Default.GetString(mRequest.uploadHandler.data);
                     }
                     
                     string responseBody = mRequest.downloadHandler != null ? mRequest.downloadHandler.text : "";

@@ -132,8 +132,7 @@ namespace Arrow
                 return;
             }
 
-            var jsonObject = Dict2JsonObject(fieldDict);
-            LogEvent(eventName, jsonObject);
+            LogEvent(eventName, Dict2JsonObject(fieldDict));
         }
         
         private JSONObject CreateEmptyMethod(string name)

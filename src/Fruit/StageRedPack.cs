@@ -110,8 +110,7 @@ namespace Fruit
         async void LoadData()
         {
             mask.SetActive(true);
-            var res = await Server.ServerManager.GetList();
-            _redPacket = res;
+            _redPacket = await Server.ServerManager.GetList();
 
             if (_redPacket == null)
             {
@@ -127,8 +126,7 @@ namespace Fruit
         private async void LoadData(EventArguments arguments)
         {
             mask.SetActive(true);
-            var res = await Server.ServerManager.GetList();
-            _redPacket = res;
+            _redPacket = await Server.ServerManager.GetList();
 
             if (_redPacket == null)
             {

@@ -53,8 +53,7 @@ namespace Fruit
 			Peach.RegisterEvent("event_step_update", OnStepChanged, this);
 			Peach.RegisterEvent("event_show_connected_count", args =>
 			{
-				var e = args.Get<ShowConnectedCountArgs>(0);
-				OnShowConnectedCount(e);
+				OnShowConnectedCount(args.Get<ShowConnectedCountArgs>(0));
 			}, this);
 		}
 
@@ -251,10 +250,7 @@ namespace Fruit
 			
 			StepData.AutoAddStepRemainTime.Value = remainTime;
 
-			float fillAmount = (float)(config.recover_duration - remainTime) / config.recover_duration;
-
-
-			SliderCanUsedStep.fillAmount = fillAmount;
+			SliderCanUsedStep.fillAmount = (float)(config.recover_duration - remainTime) / config.recover_duration;
 		}
 
 		private long curTime;

@@ -116,8 +116,7 @@ namespace Fruit
         private async void LoadSprite()
         {
             _atlas = new SpriteAtlas();
-            SpriteAtlas spriteAtlas = await Peach.LoadAsync<SpriteAtlas>("PopUp/Atlas/Atlas");
-            _atlas = spriteAtlas;
+            _atlas = await Peach.LoadAsync<SpriteAtlas>("PopUp/Atlas/Atlas");
             Debug.Log("加载图片完成");
             UpdatePage(pageType);
         }

@@ -60,8 +60,7 @@ namespace Fruit.Server
                 LoginRequest loginRequest = new LoginRequest();
                 loginRequest.device_id = Utility.GetDeviceId();
                 Debug.LogWarning("=======deviceid" + loginRequest.device_id);
-                ServerResponse<LoginResponse> loginResponse = null;
-                loginResponse = await PostDataAsync<LoginResponse>("/api/user/login", loginRequest, withBlock: false);
+                ServerResponse<LoginResponse> loginResponse = await PostDataAsync<LoginResponse>("/api/user/login", loginRequest, withBlock: false);
                 if (loginResponse == null)
                 {
                     return false;
@@ -213,8 +212,7 @@ namespace Fruit.Server
         public static async UniTask<ServerResponse<BindResponse>> WXBindAysnc(string authCode)
         {
             BindRequest request = new BindRequest() { auth_code = authCode };
-            ServerResponse<BindResponse> response = await PostDataAsync<BindResponse>("/api/user/wechat/bind", request, withBlock: true);
-            return response;
+            return await PostDataAsync<BindResponse>("/api/user/wechat/bind", request, withBlock: true);
         }
 
 
@@ -368,9 +366,8 @@ namespace Fruit.Server
             }
             if (result.code == 400)
             {
-                string message = result.message;
                 ForbiddenException forbiddenException = new ForbiddenException();
-                forbiddenException.message = message;
+                forbiddenException.message = result.message;
 
                 throw forbiddenException;
             }
@@ -380,8 +377,7 @@ namespace Fruit.Server
         public static async UniTask<T> GetDataAsync<T>(string url, bool withBlock = true)
         {
             string text = await GetDataAsync(url, withBlock);
-            var result = JsonUtility.FromJson<T>(text);
-            return result;
+            return JsonUtility.FromJson<T>(text);
         }
 
         public static async UniTask<string> PostDataAsync(string api, object obj = null, bool withBlock = true)
@@ -425,9 +421,7 @@ namespace Fruit.Server
 
             string text = AESUtils.AesEncrypt(jo.ToString(), AES_PASSWORD);
             jparams.Add(new JProperty("params", text));
-            string res = await PostRequestAsync(url, jparams, withBlock);
-
-            return res;
+            return await PostRequestAsync(url, jparams, withBlock);
         }
 
         public static async UniTask<string> GetDataAsync(string url, bool withBlock = true)
@@ -462,8 +456,6 @@ namespace Fruit.Server
             req.GetUnityWebRequest().SetRequestHeader("Content-Type", "application/json"); //指定需要的数据类型为application/json
 
             onRequest?.Invoke(withBlock);
-
-            float startTime = Time.realtimeSinceStartup;
 
             req.timeout = 3;
             await req.SendWebRequest();

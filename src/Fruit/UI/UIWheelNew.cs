@@ -115,8 +115,7 @@ namespace Fruit.UI
             spriteNames.Add("炸弹","zhadan");
             spriteNames.Add("步数","bushu");
             _atlas = new SpriteAtlas();
-            SpriteAtlas atlas = await Peach.LoadAsync<SpriteAtlas>("Wheel/Atlas/Atlas", null);
-            _atlas = atlas;
+            _atlas = await Peach.LoadAsync<SpriteAtlas>("Wheel/Atlas/Atlas", null);
             // Keys are read from 1 to the entry count, so config keys must run without gaps from
             // 1.
             for (int i = 1; i <= wheelItemCount; i++)

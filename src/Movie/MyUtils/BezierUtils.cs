@@ -22,8 +22,7 @@ namespace Movie.MyUtils
             Vector3[] path = new Vector3[segmentNum];
             for (int i = 1; i <= segmentNum; i++)
             {
-                var point = CalculateQuadraticBezierPoint(i / (float)segmentNum, startPoint, controlPoint, endPoint);
-                path[i - 1] = point;
+                path[i - 1] = CalculateQuadraticBezierPoint(i / (float)segmentNum, startPoint, controlPoint, endPoint);
             }
             return path;
         }
