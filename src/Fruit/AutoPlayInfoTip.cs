@@ -22,7 +22,7 @@ namespace Fruit
         {
             BtnEntry.onClick.AddListener(OnClickEntry);
             OnLevelChanged(true);
-            Peach.RegisterEvent("event_level_changed", x => OnLevelChanged(), this);
+            Peach.RegisterEvent(Consts.event_level_changed, x => OnLevelChanged(), this);
             _timer = Peach.Interval(0.1f, OnUpdate);
         }
 

@@ -14,7 +14,7 @@ namespace Fruit
         void Awake()
         {
             UpdateState();
-            Peach.RegisterEvent("event_bmob_count_changed", args => UpdateState(), this);
+            Peach.RegisterEvent(Consts.event_bmob_count_changed, args => UpdateState(), this);
         }
         
         private void UpdateState()

@@ -12,7 +12,7 @@ namespace Fruit
 
         void Awake()
         {
-            Peach.RegisterEvent("event_step_nextTime", UpdateInfo, this);
+            Peach.RegisterEvent(Consts.event_step_nextTime, UpdateInfo, this);
             UpdateInfo(null);
         }
 

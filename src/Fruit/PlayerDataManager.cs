@@ -71,7 +71,7 @@ namespace Fruit
         public void UpdateLevel(int level)
         {
             UserInfo.level = level;
-            Peach.PublishEvent("event_level_changed");
+            Peach.PublishEvent(Consts.event_level_changed);
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace Fruit
                 oldValue = RedPacketInfo.current_progress
             };
             RedPacketInfo.current_progress = currentProgress;
-            Peach.PublishEvent("event_update_red_packet_progress", arguments);
+            Peach.PublishEvent(Consts.event_update_red_packet_progress, arguments);
         }
     }
 }

@@ -127,7 +127,7 @@ namespace Fruit
 
             // Passes the stored amount and id to the payout page.
             Peach.OpenPageAsyncForget("StageRedPack/Prefabs/UIMoney", new object[] { obj });
-            Peach.SdkMgr.LogEvent("cus_exchange_button", EventKeys.Uid, FennoLix.SdkBridge.EventPlatform.All);
+            Peach.SdkMgr.LogEvent(EventKeys.cus_exchange_button, EventKeys.Uid, FennoLix.SdkBridge.EventPlatform.All);
         }
     }
 }

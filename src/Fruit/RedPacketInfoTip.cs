@@ -12,7 +12,7 @@ namespace Fruit
 
         void Awake()
         {
-            Peach.RegisterEvent("event_update_red_packet_progress", UpdateInfo, this);
+            Peach.RegisterEvent(Consts.event_update_red_packet_progress, UpdateInfo, this);
             UpdateInfo(null);
         }
 

@@ -42,7 +42,7 @@ namespace Fruit
             buttonHelp.AddButtonClick(OpenHelp, this);
 
             CreateItem();
-            Peach.RegisterEvent("event_redpacket_update", LoadData, this);
+            Peach.RegisterEvent(Consts.event_redpacket_update, LoadData, this);
         }
 
         /// <summary>

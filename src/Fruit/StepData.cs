@@ -64,7 +64,7 @@ namespace Fruit
                 //最后一刻增加体力, 用这个过渡
                 args.changedValue = value - _step;
                 _step = value;
-                Peach.PublishEvent("event_step_update", args);
+                Peach.PublishEvent(Consts.event_step_update, args);
                 Save();
             });
             AutoAddStepRemainTime = new ReactiveProperty<int>(_autoAddStepRemainTime);

@@ -33,7 +33,7 @@ namespace Fruit
             _type = taskElement.type;
             _oldRemainCount = taskElement.RemainCount;
             var spriteName = DateMessage.GetFruitSpriteName(taskElement.type); //生成水果
-            Peach.LoadAsync<SpriteAtlas>("Main/Atlas/Atlas", (atlas) =>
+            Peach.LoadAsync<SpriteAtlas>(Consts.MAIN_ATLAS_PATH, (atlas) =>
             {
                 this.ImgFruiot.sprite = atlas.GetSprite(spriteName);
             });

@@ -35,7 +35,7 @@ namespace Fruit
         public void Init()
         {
             _taskData = Peach.LoadData<TaskData>();
-            Peach.RegisterEvent("event_fruit_clear", OnFruitClear);
+            Peach.RegisterEvent(Consts.event_fruit_clear, OnFruitClear);
 
         }
 
@@ -207,7 +207,7 @@ namespace Fruit
                 }
             }
 
-            Peach.PublishEvent("event_task_update");
+            Peach.PublishEvent(Consts.event_task_update);
 
             // 去掉完成的任务
             var finishCount = 0;
@@ -261,7 +261,7 @@ namespace Fruit
             Peach.SdkMgr.LogEvent($"cus_level_{oldlevel}", EventKeys.Uid, FennoLix.SdkBridge.EventPlatform.All);
 
             PlayerDataManager.Instance.UpdateLevel(newLevel);
-            Peach.PublishEvent("event_pass_level");
+            Peach.PublishEvent(Consts.event_pass_level);
 
             await Server.ServerManager.PassLevel(newLevel);
         }

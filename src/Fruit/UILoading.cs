@@ -53,7 +53,7 @@ namespace Fruit
             Progress = 0;
             StartLogin();
             // 播放背景音乐
-            Peach.PlayMusic("Audio/BGM", true);
+            Peach.PlayMusic(Consts.music_bgm, true);
             
             var adMgr = AdsManager.Instance;
         }
@@ -108,8 +108,8 @@ namespace Fruit
                     Progress += 0.05f;
                     await UniTask.DelayFrame(1);
                 }
-                await Peach.LoadSceneAsync("Main/Main");
-                Peach.SdkMgr.LogEvent("cus_loading_success", EventKeys.Uid, FennoLix.SdkBridge.EventPlatform.All);
+                await Peach.LoadSceneAsync(Consts.MAIN_SCENE);
+                Peach.SdkMgr.LogEvent(EventKeys.cus_loading_success, EventKeys.Uid, FennoLix.SdkBridge.EventPlatform.All);
             }
         }
     }

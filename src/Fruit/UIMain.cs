@@ -46,12 +46,12 @@ namespace Fruit
 
 		void RegistEvent()
 		{
-			Peach.RegisterEvent("event_update_red_packet_progress", OnRedOacketProgressChanged, this);
-			Peach.RegisterEvent("event_start_level", args => OnStartLevel(), this);
-			Peach.RegisterEvent("event_pass_level", OnPassLevel, this);
-			Peach.RegisterEvent("event_level_changed", x => UpdateLevelState(), this);
-			Peach.RegisterEvent("event_step_update", OnStepChanged, this);
-			Peach.RegisterEvent("event_show_connected_count", args =>
+			Peach.RegisterEvent(Consts.event_update_red_packet_progress, OnRedOacketProgressChanged, this);
+			Peach.RegisterEvent(Consts.event_start_level, args => OnStartLevel(), this);
+			Peach.RegisterEvent(Consts.event_pass_level, OnPassLevel, this);
+			Peach.RegisterEvent(Consts.event_level_changed, x => UpdateLevelState(), this);
+			Peach.RegisterEvent(Consts.event_step_update, OnStepChanged, this);
+			Peach.RegisterEvent(Consts.event_show_connected_count, args =>
 			{
 				OnShowConnectedCount(args.Get<ShowConnectedCountArgs>(0));
 			}, this);
@@ -112,7 +112,7 @@ namespace Fruit
 			
 			
 			TaskManager.Instance.StartLevel();
-			Peach.PublishEvent("event_task_init");
+			Peach.PublishEvent(Consts.event_task_init);
 			
 			
 		}
@@ -265,7 +265,7 @@ namespace Fruit
 			{
 				TxtGetStepTime.SetActive(false);
 				//免费领体力
-				Peach.PublishEvent("event_step_nextTime");
+				Peach.PublishEvent(Consts.event_step_nextTime);
 			}
 			curTime++;
 		}
@@ -325,13 +325,13 @@ namespace Fruit
 		void OnClickWithDraw()
 		{
            Peach.OpenPageAsyncForget("StageRedPack/Prefabs/UIStageRedPack");
-           LogEvent("cus_exchange_open");
+           LogEvent(EventKeys.cus_exchange_open);
            ShowInteractiveAd(false);
 		}
 
 		void OnClickSignIn()
 		{
-			Peach.OpenPageAsync<UISignIn>("SignIn/Prefabs/UISignIn");
+			Peach.OpenPageAsync<UISignIn>(Consts.PAGE_SIGN_IN_PATH);
 			
 			ShowInteractiveAd(false);
 		}
@@ -356,7 +356,7 @@ namespace Fruit
 			else
 			{
 				data.popup = PopupType.FreeStep;
-				LogEvent("cus_steps");
+				LogEvent(EventKeys.cus_steps);
 			}
 
 			Peach.OpenPageAsyncForget("PopUp/Prefabs/UIPopup1", data);
@@ -368,20 +368,20 @@ namespace Fruit
 		void OnClickWheel()
 		{
 			Peach.OpenPageAsyncForget("Wheel/Prefabs/UIWheel");
-			LogEvent("cus_turntablereward");
+			LogEvent(EventKeys.cus_turntablereward);
 			ShowInteractiveAd(false);
 		}
 
 		async void OnClickAutoPlay()
 		{
-			LogEvent("cus_auto");
+			LogEvent(EventKeys.cus_auto);
 			//看过广告重置
 			if (ItemData.AutoPlayRemainTime == 0)
 			{
 				if (ItemData.AutoPlayFreeUsed.Value)
 				{
 					ShowInteractiveAd(false);
-                    bool isSuccess = await AdsManager.Instance.ShowAd("ad_common", "ad_auto");
+                    bool isSuccess = await AdsManager.Instance.ShowAd("ad_common", EventKeys.ad_auto);
                     if (isSuccess)
                     {
                         ShowInteractiveAd(true);
@@ -409,7 +409,7 @@ namespace Fruit
 		
 		void OnClickUseBomb()
 		{
-			LogEvent("cus_bomb");
+			LogEvent(EventKeys.cus_bomb);
 			int count = ItemData.BombCount.Value;
 			if (count == 0)
 			{
@@ -430,7 +430,7 @@ namespace Fruit
 
 		void OnClickOnlineAward()
 		{
-			LogEvent("cus_online");
+			LogEvent(EventKeys.cus_online);
 			
 			ShowInteractiveAd(false);
 			PopupOpenType data = new PopupOpenType()

@@ -57,7 +57,7 @@ namespace Fruit
                 await ServerManager.Withdraw(id);
 
                 // 通知RedPack页面
-                Peach.PublishEvent("event_redpacket_update");
+                Peach.PublishEvent(Consts.event_redpacket_update);
 
                 // 关闭页面
                 ClosePage();

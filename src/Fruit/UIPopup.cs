@@ -74,7 +74,7 @@ namespace Fruit
             stepData.Init(Fruit.Server.ServerManager.ServerTime.Today.Day);
             timer = 0;
             buttonClose.SetActive(false);
-            ObreNo.AdsManager.AdsManager.Instance.ShowNativeAd("ad_nativebottom");
+            ObreNo.AdsManager.AdsManager.Instance.ShowNativeAd(EventKeys.ad_nativebottom);
 
             ui.SetScale(Vector3.one * 0.33f);
             ui.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.2f).SetEase(Ease.OutBack).OnComplete(() => {
@@ -158,21 +158,21 @@ namespace Fruit
                 switch (pageType)
                 {
                     case PopupType.FreeStep:
-                        watchRV = await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", "ad_steps_x2");
+                        watchRV = await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", EventKeys.ad_steps_x2);
                         if (watchRV)
                         {
                             FreeStep(true);
                         }
                         break;
                     case PopupType.SupplyStep:
-                        watchRV = await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", "ad_steps");
+                        watchRV = await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", EventKeys.ad_steps);
                         if (watchRV)
                         {
                             SupplyStep();
                         }
                         break;
                     case PopupType.SupplyBomb:
-                        watchRV = await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", "ad_bomb");
+                        watchRV = await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", EventKeys.ad_bomb);
                         if (watchRV)
                         {
                             SupplyBomb();
@@ -228,7 +228,7 @@ namespace Fruit
                 StepData.NextTime.Value = Fruit.Server.ServerManager.ServerTime.Tomorrow.DateTimeToUnixTimeStamp();
             }
             StepData.FreeTime.Value -= 1;
-            Peach.PublishEvent("event_step_nextTime");
+            Peach.PublishEvent(Consts.event_step_nextTime);
             if (rv)
             {
                 StepData.Step.Value += 60;
@@ -301,13 +301,13 @@ namespace Fruit
             switch (pageType)
             {
                 case PopupType.FreeStep:
-                    Peach.SdkMgr.LogEvent("cus_notsteps_close", EventKeys.Uid, EventPlatform.All);
+                    Peach.SdkMgr.LogEvent(EventKeys.cus_notsteps_close, EventKeys.Uid, EventPlatform.All);
                     break;
                 case PopupType.SupplyStep:
-                    Peach.SdkMgr.LogEvent("cus_notsteps_close", EventKeys.Uid, EventPlatform.All);
+                    Peach.SdkMgr.LogEvent(EventKeys.cus_notsteps_close, EventKeys.Uid, EventPlatform.All);
                     break;
                 case PopupType.SupplyBomb:
-                    Peach.SdkMgr.LogEvent("cus_bomb_close", EventKeys.Uid, EventPlatform.All);
+                    Peach.SdkMgr.LogEvent(EventKeys.cus_bomb_close, EventKeys.Uid, EventPlatform.All);
                     break;
             }
             ui.DOScale(Vector3.one * 0.66f, 0.2f).OnComplete(() =>

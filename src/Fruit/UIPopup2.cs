@@ -80,7 +80,7 @@ namespace Fruit
             ui.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.2f).SetEase(Ease.OutBack).OnComplete(() => {
                 ui.localScale = Vector3.one;
             });
-            ObreNo.AdsManager.AdsManager.Instance.ShowNativeAd("ad_nativebottom");
+            ObreNo.AdsManager.AdsManager.Instance.ShowNativeAd(EventKeys.ad_nativebottom);
             PopupManager.Instance.AddPopup();
 
             _watchRV = false;
@@ -135,7 +135,7 @@ namespace Fruit
                     }
                     else
                     {
-                        _watchRV = await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", "ad_drop");
+                        _watchRV = await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", EventKeys.ad_drop);
                         if (_watchRV)
                         {
                             OpenRewardPage(Fruit.Server.RedPacketSourceType.InLevel);
@@ -143,7 +143,7 @@ namespace Fruit
                     }
                     break;
                 case PopupType.Online:
-                    _watchRV = await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", "ad_online");
+                    _watchRV = await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", EventKeys.ad_online);
                     if (_watchRV)
                     {
                         OpenRewardPage(Fruit.Server.RedPacketSourceType.OnLineAward);
@@ -168,10 +168,10 @@ namespace Fruit
             switch (pageType)
             {
                 case PopupType.Congratulation:
-                    Peach.SdkMgr.LogEvent("cus_drop_close", EventKeys.Uid, EventPlatform.All);
+                    Peach.SdkMgr.LogEvent(EventKeys.cus_drop_close, EventKeys.Uid, EventPlatform.All);
                     break;
                 case PopupType.Online:
-                    Peach.SdkMgr.LogEvent("cus_online_close", EventKeys.Uid, EventPlatform.All);
+                    Peach.SdkMgr.LogEvent(EventKeys.cus_online_close, EventKeys.Uid, EventPlatform.All);
                     break;
             }
             PlayCloseAnimation();
@@ -181,7 +181,7 @@ namespace Fruit
         {
             RedpacketType redpacketType = new RedpacketType();
             redpacketType.type = sourceType;
-            Peach.OpenPageAsyncForget("PopUp/Prefabs/UIPopup3", redpacketType);
+            Peach.OpenPageAsyncForget(Consts.page_red_packet_info_path, redpacketType);
         }
 
         private void PlayCloseAnimation()

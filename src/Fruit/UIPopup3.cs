@@ -68,7 +68,7 @@ namespace Fruit
             {
                 ui.localScale = Vector3.one;
             });
-            Peach.PlaySound("Audio/GetMoney");
+            Peach.PlaySound(Consts.sound_getmoney);
 
         }
 
@@ -81,7 +81,7 @@ namespace Fruit
         private void OnEnable()
         {
             MonoSingleton<Game.Fruits.GameMessage>.Instance.IsClick = false;
-            ObreNo.AdsManager.AdsManager.Instance.ShowNativeAd("ad_nativebottom");
+            ObreNo.AdsManager.AdsManager.Instance.ShowNativeAd(EventKeys.ad_nativebottom);
             PopupManager.Instance.AddPopup();
         }
 
@@ -99,7 +99,7 @@ namespace Fruit
             if(sourceType == Fruit.Server.RedPacketSourceType.PassLevel)
             {
                 StepData.Step.Value += 5;
-                Peach.PublishEvent("event_start_level");
+                Peach.PublishEvent(Consts.event_start_level);
             }
             PlayerDataManager.Instance.AddRedPacketProgress(sourceType, redPackValue);
             buttonReward.interactable = true;

@@ -67,7 +67,7 @@ namespace Fruit
             ui.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.2f).SetEase(Ease.OutBack).OnComplete(() => {
                 ui.localScale = Vector3.one;
             });
-            ObreNo.AdsManager.AdsManager.Instance.ShowNativeAd("ad_nativebottom");
+            ObreNo.AdsManager.AdsManager.Instance.ShowNativeAd(EventKeys.ad_nativebottom);
             PopupManager.Instance.AddPopup();
 
             _watchRV = false;
@@ -86,7 +86,7 @@ namespace Fruit
         private void UpdatePage()
         {
             AD.SetActive(PlayerDataManager.Instance.UserInfo.level - 1 > _freeLevel);
-            Peach.PlaySound("Audio/Victory");
+            Peach.PlaySound(Consts.sound_victory);
         }
 
         public async void Reward()
@@ -97,15 +97,15 @@ namespace Fruit
             {
                 type.type = Fruit.Server.RedPacketSourceType.PassLevel;
                 type.progress = _freeRed;
-                Peach.OpenPageAsyncForget("PopUp/Prefabs/UIPopup3", type);
+                Peach.OpenPageAsyncForget(Consts.page_red_packet_info_path, type);
                 _watchRV = true;
             }
             else
             {
-                if(await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", "ad_pass"))
+                if(await ObreNo.AdsManager.AdsManager.Instance.ShowAd("ad_common", EventKeys.ad_pass))
                 {
                     type.type = Fruit.Server.RedPacketSourceType.PassLevel;
-                    Peach.OpenPageAsyncForget("PopUp/Prefabs/UIPopup3", type);
+                    Peach.OpenPageAsyncForget(Consts.page_red_packet_info_path, type);
                     _watchRV = true;
                 }
             }
@@ -123,12 +123,12 @@ namespace Fruit
         {
             ObreNo.AdsManager.AdsManager.Instance.RemoveAD();
             //广告全退
-            Peach.SdkMgr.LogEvent("cus_pass_close", EventKeys.Uid, EventPlatform.All);
+            Peach.SdkMgr.LogEvent(EventKeys.cus_pass_close, EventKeys.Uid, EventPlatform.All);
             if (!_watchRV)
             {
                 ObreNo.AdsManager.AdsManager.Instance.ShowInstansClose();
                 StepData.Step.Value += 5;
-                Peach.PublishEvent("event_start_level");
+                Peach.PublishEvent(Consts.event_start_level);
             }
             PlayCloseAnimation();
         }

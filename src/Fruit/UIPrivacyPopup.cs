@@ -30,7 +30,7 @@ namespace Fruit
         public void OnAgreeClick()
         {
             Close();
-            PlayerPrefs.SetString("privacy_local_key", "privacy_local_key");
+            PlayerPrefs.SetString(Consts.privacy_local_key, "privacy_local_key");
         }
         
         public void OnTermClick()

@@ -59,7 +59,7 @@ namespace Fruit
             UpdatePage();
 
             GameMessage.Instance.IsClick = false; //是否拦截点击
-            LogEvent("cus_sign");
+            LogEvent(EventKeys.cus_sign);
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace Fruit
         {
             base.OnPageClose();
             GameMessage.Instance.IsClick = true; //是否拦截点击
-            LogEvent("cus_sign_close");
+            LogEvent(EventKeys.cus_sign_close);
             AdsManager.Instance.ShowInteractiveAd();
         }
 
@@ -99,7 +99,7 @@ namespace Fruit
         /// </summary>
         private void OnClickSignIn()
         {
-            LogEvent("cus_sign_open");
+            LogEvent(EventKeys.cus_sign_open);
             StartSignIn();
         }
 
@@ -110,7 +110,7 @@ namespace Fruit
         {
             var playerDataManager = PlayerDataManager.Instance;
             // 播放视频
-            if (!await AdsManager.Instance.ShowAd("ad_common", "ad_sign"))
+            if (!await AdsManager.Instance.ShowAd("ad_common", EventKeys.ad_sign))
             {
                 return;
             }
@@ -135,7 +135,7 @@ namespace Fruit
                 progress = value,
                 type = RedPacketSourceType.SignIn
             };
-            FennoLix.Peach.OpenPageAsyncForget("PopUp/Prefabs/UIPopup3", redpacketType);
+            FennoLix.Peach.OpenPageAsyncForget(Consts.page_red_packet_info_path, redpacketType);
         }
 
         private static void LogEvent(string key)

@@ -14,8 +14,8 @@ namespace Fruit
         public UITaskItem[] UITaskItems;
         private void Awake()
         {
-            Peach.RegisterEvent("event_task_init", OnTaskInit, this);
-            Peach.RegisterEvent("event_task_update", OnTaskUpdate, this);
+            Peach.RegisterEvent(Consts.event_task_init, OnTaskInit, this);
+            Peach.RegisterEvent(Consts.event_task_update, OnTaskUpdate, this);
         }
 
         private void OnTaskInit(EventArguments args)

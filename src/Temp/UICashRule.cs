@@ -25,7 +25,7 @@ namespace Temp
             {
                 ui.localScale = Vector3.one;
             });
-            AdsManager.Instance.ShowNativeAd("ad_nativebottom");
+            AdsManager.Instance.ShowNativeAd(EventKeys.ad_nativebottom);
             PopupManager.Instance.AddPopup();
         }
         protected override void OnPageClose()

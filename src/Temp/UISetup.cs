@@ -32,7 +32,7 @@ namespace Temp
                 ui.localScale = Vector3.one;
             });
             PopupManager.Instance.AddPopup();
-            AdsManager.Instance.ShowNativeAd("ad_nativebottom");
+            AdsManager.Instance.ShowNativeAd(EventKeys.ad_nativebottom);
         }
         protected override void OnPageClose()
         {

@@ -42,7 +42,7 @@ namespace Fruit.Data
                 // setting 120 saves 99 while BombCount.Value stays 120 until the next load.
                 _bombCount = Math.Min(value, Consts.max_bmob_count);
 
-                Peach.PublishEvent("event_bmob_count_changed");
+                Peach.PublishEvent(Consts.event_bmob_count_changed);
                 Save();
             });
             

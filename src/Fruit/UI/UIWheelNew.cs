@@ -210,7 +210,7 @@ namespace Fruit.UI
                 case "少量红包":
                 case "大量红包":
                 case "海量红包":
-                    Peach.OpenPageAsyncForget("PopUp/Prefabs/UIPopup3", type);
+                    Peach.OpenPageAsyncForget(Consts.page_red_packet_info_path, type);
                     break;
             }
 

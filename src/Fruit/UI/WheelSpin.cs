@@ -57,7 +57,7 @@ namespace Fruit.UI
                 case "少量红包":
                 case "大量红包":
                 case "海量红包":
-                    Peach.OpenPageAsyncForget("PopUp/Prefabs/UIPopup3", new RedpacketType { type = RedPacketSourceType.Wheel, progress = amount });
+                    Peach.OpenPageAsyncForget(Consts.page_red_packet_info_path, new RedpacketType { type = RedPacketSourceType.Wheel, progress = amount });
                     break;
             }
         }

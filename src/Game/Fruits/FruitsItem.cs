@@ -44,7 +44,7 @@ namespace Game.Fruits
         {
             _fruitType = type;
             material = m_SpriteRender.material;
-            Peach.LoadAsync<SpriteAtlas>("Main/Atlas/Atlas", delegate (SpriteAtlas go)
+            Peach.LoadAsync<SpriteAtlas>(Consts.MAIN_ATLAS_PATH, delegate (SpriteAtlas go)
             {
                 m_SpriteRender.sprite = go.GetSprite(DateMessage.GetFruitSpriteName((int)type));
                 BrgitGame.GetComponent<SpriteRenderer>().sprite = go.GetSprite(DateMessage.GetFruitSpriteName((int)type));

@@ -269,7 +269,7 @@ namespace Game.Fruits
                         firstFruitsItem = hit.transform.GetComponent<FruitsItem>();
                         StepData.Step.Value -= 1;
                         RedPacketProgress();
-                        Peach.PlaySound("Audio/Remove");
+                        Peach.PlaySound(Consts.sound_remove);
                         FlyRedMove(firstFruitsItem.pos);
                         firstFruitsItem.Death();
                         firstFruitsItem = null;
@@ -402,7 +402,7 @@ namespace Game.Fruits
             {
                 StepData.Step.Value -= 1;
                 RedPacketProgress();
-                Peach.PlaySound("Audio/Remove");
+                Peach.PlaySound(Consts.sound_remove);
                 FlyRedMove(RayFruitsItemList[0].pos);
                 List<FruitsItem> listRemove = new List<FruitsItem>();
                 for (int i = 0; i < RayFruitsItemList.Count; i++)
@@ -437,7 +437,7 @@ namespace Game.Fruits
                 {
                     StepData.Step.Value -= 1;
                     RedPacketProgress();
-                    Peach.PlaySound("Audio/Remove");
+                    Peach.PlaySound(Consts.sound_remove);
                     FlyRedMove(RayFruitsItemList[0].pos);
 
                     List<FruitsItem> listRemove = new List<FruitsItem>();
@@ -460,7 +460,7 @@ namespace Game.Fruits
                 {
                     if (RayFruitsItemList.Count > 0)
                     {
-                        Peach.PlaySound("Audio/Warning");
+                        Peach.PlaySound(Consts.sound_warning);
                     }
                     for (int i = 0; i < RayFruitsItemList.Count; i++)
                     {
@@ -539,7 +539,7 @@ namespace Game.Fruits
                                 if (IsMeet(RayFruitsItemList, hit.transform))
                                 {
                                     item.TipShow(true);
-                                    Peach.PlaySound("Audio/Connect");
+                                    Peach.PlaySound(Consts.sound_connect);
                                     LineCreat(item.transform, RayFruitsItemList[RayFruitsItemList.Count - 1].transform);
                                     RayFruitsItemList.Add(item);
                                     SetPos(item.pos, RayFruitsItemList.Count);
@@ -594,7 +594,7 @@ namespace Game.Fruits
                 isBomb = IsBomb,
             };
 
-            Peach.PublishEvent("event_fruit_clear", args);
+            Peach.PublishEvent(Consts.event_fruit_clear, args);
         }
 
         /// <summary>
@@ -833,7 +833,7 @@ namespace Game.Fruits
             Peach.Delay(1,
                 () =>
                 {
-                    Peach.PlaySound("Audio/Bomb");
+                    Peach.PlaySound(Consts.sound_bomb);
                     CSharpSingleton<EffMessage>.Instance.InstansEff(pos, true);
                    
                     List<FruitsItem> removeBom = new List<FruitsItem>();
@@ -1392,7 +1392,7 @@ namespace Game.Fruits
                 () =>
                 {
 
-                    Peach.PlaySound("Audio/Remove");
+                    Peach.PlaySound(Consts.sound_remove);
                     for (int i = 0; i < lineGameList.Count; i++)
                     {
                         GameObject.Destroy(lineGameList[i]);
@@ -1460,7 +1460,7 @@ namespace Game.Fruits
                     {
                         if (fruitsItemsLenthList[autNum][0] != null && fruitsItemsLenthList[autNum][1] != null)
                         {
-                            Peach.PlaySound("Audio/Connect");
+                            Peach.PlaySound(Consts.sound_connect);
                             LineAutCreat(fruitsItemsLenthList[autNum][0].transform, fruitsItemsLenthList[autNum][1].transform, lineGameList);
                         }
                     }
@@ -1486,14 +1486,14 @@ namespace Game.Fruits
         private void SetPos(Vector3 pos, int Count)
         {
             ShowConnectedCountArgs showConnectedCountArgs = new ShowConnectedCountArgs(true, pos, Count);
-            Peach.PublishEvent("event_show_connected_count", showConnectedCountArgs);
+            Peach.PublishEvent(Consts.event_show_connected_count, showConnectedCountArgs);
         }
 
         private void TipGameFalse()
         {
             ShowConnectedCountArgs showConnectedCountArgs = new ShowConnectedCountArgs(false, Vector3.zero, 0);
 
-            Peach.PublishEvent("event_show_connected_count", showConnectedCountArgs);
+            Peach.PublishEvent(Consts.event_show_connected_count, showConnectedCountArgs);
         }
 
 
