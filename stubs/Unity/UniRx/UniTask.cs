@@ -214,8 +214,6 @@ namespace UniRx.Async
                 TaskContinuationOptions.NotOnRanToCompletion | TaskContinuationOptions.ExecuteSynchronously);
         }
         public static void Forget<T>(this UniTask<T> task) => ((UniTask)task).Forget();
-        public static UniTask ToUniTask(this Task task) => new UniTask(task);
-        public static UniTask<T> ToUniTask<T>(this Task<T> task) => new UniTask<T>(task);
     }
 
     // Awaiting Unity's asynchronous operations: AsyncOperation, Addressables handles, web requests.
